@@ -1,0 +1,11 @@
+using UnityEngine;
+
+
+public class ClearText : MonoBehaviour
+{
+    public GameObject cleartext;
+    /// <summary>
+    /// Toggles the cleartext object, not this component's own GameObject.
+    /// </summary>
+    public void SetActive(bool b) { cleartext.SetActive(b); }
+}
