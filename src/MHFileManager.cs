@@ -9,9 +9,9 @@ using UnityEngine;
 public static class MHFileManager {
 
     /// <summary>
-    /// 런처의 설정 파일 (Game_Mgr.SerialCheking이 보는 런처 Output 폴더).
+    /// 런처의 설정 파일 (런처 Output 폴더).
     /// </summary>
-    private const string strATSPath = @"C:\GunPower\Gunpower\Launcher\Output\ATS.json";
+    private const string strATSPath = @"Launcher\Output\ATS.json";
 
     /// <summary>
     /// config.json; null when it is missing or not JSON.
