@@ -55,6 +55,7 @@ public class SerialTests {
             info.WorkingDirectory = Dir;
             info.RedirectStandardOutput = true;
             info.UseShellExecute = false;
+            UnityEngine.Host.Reset();
             m_process = Process.Start(info);
             // The first line is printed once the port is linked and board.in is made.
             var first = m_process.StandardOutput.ReadLineAsync();
@@ -75,6 +76,7 @@ public class SerialTests {
             m_process.Kill(true);
             m_process.WaitForExit();
             UseDataPath(m_oldDataPath);
+            UnityEngine.Host.Reset();   // destroys the serial object and clears a quit request
             Directory.Delete(Dir, true);
         }
     }
