@@ -186,6 +186,7 @@ public class Game_Mgr : MonoBehaviour
         if (null == Instance)
         {
             Instance = this;
+            SceneManager.sceneLoaded += OnSceneLoaded;
         }
         else
         {
@@ -329,7 +330,7 @@ public class Game_Mgr : MonoBehaviour
         }
         else if (Input.GetKeyDown(KeyCode.Alpha9) || Input.GetKeyDown(KeyCode.Keypad9))
         {
-            OnArcadePush("NUM_1");
+            OnArcadePush("NUM_9");
         }
         else if (Input.GetKeyDown(KeyCode.Alpha0) || Input.GetKeyDown(KeyCode.Keypad0))
         {

@@ -32,13 +32,17 @@ namespace UnityEngine
     }
 
     // Play(state), or a bool set true, runs the clip of that name; each of its events calls its
-    // function on this object by SendMessage once the clip's time passes it.
+    // function on this object by SendMessage once the clip's time passes it. A state the host lists
+    // in endStates has no way out in its controller (a death): once it runs, a bool starts no other
+    // clip; Play and Rebind still leave it, as in Unity.
     public class Animator : Behaviour
     {
         public List<AnimationClip> clips = new List<AnimationClip>();
+        public List<string> endStates = new List<string>();
         public bool applyRootMotion;
         Dictionary<string, object> parameters = new Dictionary<string, object>();
         AnimationClip playing;
+        string state;
         float clipTime = -1f;
 
         public string currentClip => playing?.name;
@@ -48,6 +52,7 @@ namespace UnityEngine
             AnimationClip clip = clips.Find(c => c.name == stateName);
             if (clip == null) return;
             playing = clip;
+            state = stateName;
             clipTime = -1f;
         }
 
@@ -55,7 +60,7 @@ namespace UnityEngine
         {
             bool was = GetBool(name);
             parameters[name] = value;
-            if (value && !was) Play(name);
+            if (value && !was && !endStates.Contains(state)) Play(name);
         }
 
         public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
@@ -68,6 +73,7 @@ namespace UnityEngine
         {
             parameters = new Dictionary<string, object>();
             playing = null;
+            state = null;
         }
 
         internal override Component CloneComponent()
@@ -75,6 +81,7 @@ namespace UnityEngine
             var copy = (Animator)base.CloneComponent();
             copy.parameters = new Dictionary<string, object>(parameters);
             copy.playing = null;
+            copy.state = null;
             return copy;
         }
 

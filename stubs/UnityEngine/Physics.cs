@@ -110,6 +110,8 @@ namespace UnityEngine
                 tMax = Mathf.Min(tMax, t2);
                 if (tMin > tMax) return false;
             }
+            // The ray starts inside: as in Unity, a ray cast does not see a collider around its origin.
+            if (axis < 0) return false;
             Vector3 n = axis == 0 ? new Vector3(sign, 0, 0) : axis == 1 ? new Vector3(0, sign, 0) : axis == 2 ? new Vector3(0, 0, sign) : -ray.direction;
             hit.point = ray.GetPoint(tMin);
             hit.distance = tMin;
@@ -213,17 +215,25 @@ namespace UnityEngine
             return n;
         }
 
-        // One fixed step: bodies fall and move with their velocity; a trigger that starts to overlap
-        // another collider sends OnTriggerEnter to both objects.
+        // One fixed step: bodies fall and move with their velocity, and stop where their collider
+        // would run into a collider without a body; a trigger that starts to overlap another
+        // collider sends OnTriggerEnter to both objects.
         internal static void Step(float dt)
         {
+            List<Collider> cols = Colliders();
             foreach (GameObject g in Engine.AllObjects())
             {
                 if (!g.activeInHierarchy || !(g.GetComponent<Rigidbody>() is Rigidbody rb) || rb.isKinematic) continue;
                 if (rb.useGravity) rb.velocity += gravity * dt;
+                Vector3 from = g.transform.position;
                 g.transform.position += rb.velocity * dt;
+                if (g.GetComponent<Collider>() is Collider body && !body.isTrigger && cols.Exists(c => !c.isTrigger && c.GetComponent<Rigidbody>() == null && c.bounds.Intersects(body.bounds)))
+                {
+                    g.transform.position = from;
+                    rb.velocity = Vector3.zero;
+                }
             }
-            List<Collider> cols = Colliders();
+            cols = Colliders();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < cols.Count; i++)
             {
