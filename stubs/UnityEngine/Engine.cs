@@ -28,7 +28,7 @@ namespace UnityEngine
         internal static float fixedTime;
         internal static string activeScene = "";
 
-        static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 
         internal static void Reset()
         {
@@ -55,13 +55,13 @@ namespace UnityEngine
 
         internal static MethodInfo FindMethod(Type type, string name, int parameters)
         {
-            if (methods.TryGetValue((type, name), out MethodInfo m)) return m;
+            if (methods.TryGetValue((type, name, parameters), out MethodInfo m)) return m;
             for (Type t = type; t != null && t != typeof(Object) && m == null; t = t.BaseType)
             {
                 foreach (MethodInfo mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (mi.Name == name && mi.GetParameters().Length == parameters) { m = mi; break; }
             }
-            methods[(type, name)] = m;
+            methods[(type, name, parameters)] = m;
             return m;
         }
 
