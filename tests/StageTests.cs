@@ -29,7 +29,7 @@ public class StageTests : IDisposable
         File.Copy(Path.Combine(root, "config.json"), Path.Combine(dir, "config.json"));
         Application.persistentDataPath = dir;
         AudioSource.played += Played;
-        UnityEngine.Random.InitState(12);
+        UnityEngine.Random.InitState(6);
         Setup.Register();
         MHSerialInterface.bIsSeriaPort = true;  // the board is there
         Host.LoadFirstScene("MainPage");
