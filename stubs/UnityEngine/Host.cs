@@ -70,8 +70,9 @@ namespace UnityEngine
 
         public static void SetFocus(bool focused) => Application.isFocused = focused;
 
-        // Every active Text, InputField and Button with its text, and every active collider with its
-        // point on the screen (pixels, y from the bottom).
+        // Every active Text, InputField and Button with its text, every other active Image with its
+        // size and alpha, and every active collider with its point on the screen (pixels, y from the
+        // bottom).
         public static string Describe()
         {
             var sb = new StringBuilder();
@@ -86,6 +87,8 @@ namespace UnityEngine
                     sb.AppendLine(string.Format(inv, "input {0} \"{1}\"{2} at {3:0} {4:0}", Path(g), f.text, f.isFocused ? " (focused)" : "", p.x, p.y));
                 else if (g.GetComponent<Text>() is Text t && t.text != "" && g.transform.parent?.GetComponent<Button>() == null)
                     sb.AppendLine(string.Format(inv, "text {0} \"{1}\"", Path(g), t.text));
+                else if (g.GetComponent<Image>() is Image i && g.transform is RectTransform r)
+                    sb.AppendLine(string.Format(inv, "image {0} {1:0}x{2:0} alpha {3:0.00} at {4:0} {5:0}", Path(g), r.sizeDelta.x * r.lossyScale.x, r.sizeDelta.y * r.lossyScale.y, i.color.a, p.x, p.y));
                 if (g.GetComponent<Collider>() is Collider c && c.enabled && Camera.main is Camera cam)
                 {
                     Vector3 s = cam.WorldToScreenPoint(c.bounds.center);
