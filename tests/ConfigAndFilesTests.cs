@@ -12,37 +12,22 @@ using Xunit;
 /// </summary>
 public class ConfigAndFilesTests : IDisposable
 {
-    readonly string dir;
-    readonly string oldDataPath;
+    readonly DataFolder data = new DataFolder(false);
 
     public ConfigAndFilesTests()
     {
         Host.Reset();
-        oldDataPath = Application.persistentDataPath;
-        dir = Path.Combine(Path.GetTempPath(), "cfgtest-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dir);
-        Application.persistentDataPath = dir;
-        // The settings singletons read their files once, when first made.
-        ResetSingletonA<Config>();
-        ResetSingletonA<Setting>();
-        ResetSingletonA<Warning>();
     }
 
     public void Dispose()
     {
         MHLogManager.Destroy();
-        Application.persistentDataPath = oldDataPath;
-        Directory.Delete(dir, true);
-    }
-
-    static void ResetSingletonA<T>() where T : class
-    {
-        typeof(SingletonA<T>).GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        data.Dispose();
     }
 
     void WriteData(string name, string json)
     {
-        string path = Path.Combine(dir, name);
+        string path = Path.Combine(data.Dir, name);
         Directory.CreateDirectory(Path.GetDirectoryName(path));
         File.WriteAllText(path, json);
     }
@@ -72,12 +57,12 @@ public class ConfigAndFilesTests : IDisposable
         config.SetObjectValue("type", 1);
         config.SetArrayValue("mn", 0, 720);
         config.Save();
-        JObject saved = JObject.Parse(File.ReadAllText(Path.Combine(dir, "config.json")));
+        JObject saved = JObject.Parse(File.ReadAllText(Path.Combine(data.Dir, "config.json")));
         Assert.Equal(1, (int)saved["type"]);
         Assert.Equal(720, (int)saved["mn"][0]);
         Assert.Equal(398.5, (double)saved["screen"][0]);
 
-        ResetSingletonA<Config>();
+        DataFolder.ResetSingletonA<Config>();
         Assert.Equal(0.10f, Latency());
     }
 
@@ -102,11 +87,11 @@ public class ConfigAndFilesTests : IDisposable
         Assert.True(setting.GetValueBool("flags", 1));
         setting.Save();
 
-        JObject saved = JObject.Parse(File.ReadAllText(Path.Combine(dir, "Output", "stage.json")));
+        JObject saved = JObject.Parse(File.ReadAllText(Path.Combine(data.Dir, "Output", "stage.json")));
         Assert.Equal(90, (int)saved["time"]);
         Assert.Equal(2.5, (double)saved["speed"]);
         Assert.Equal("True", (string)saved["flags"][1]);
-        Assert.Equal(original, File.ReadAllText(Path.Combine(dir, "GameConfig", "stage.json")));
+        Assert.Equal(original, File.ReadAllText(Path.Combine(data.Dir, "GameConfig", "stage.json")));
     }
 
     [Fact]
@@ -143,7 +128,7 @@ public class ConfigAndFilesTests : IDisposable
         fileMgr.SaveRankDataSetting();
         fileMgr.SaveData(fileMgr.strRankDataPath);
 
-        string text = Encoding.UTF8.GetString(File.ReadAllBytes(Path.Combine(dir, "Output", "RankData_Game7000")));
+        string text = Encoding.UTF8.GetString(File.ReadAllBytes(Path.Combine(data.Dir, "Output", "RankData_Game7000")));
         Assert.DoesNotContain("ACE", text);
         Assert.DoesNotContain("Score", text);
 
@@ -200,7 +185,7 @@ public class ConfigAndFilesTests : IDisposable
         MHLogManager.Destroy();
         Debug.Log("after destroy");
 
-        string log = File.ReadAllText(Assert.Single(Directory.GetFiles(Path.Combine(dir, "Output", "Log"))));
+        string log = File.ReadAllText(Assert.Single(Directory.GetFiles(Path.Combine(data.Dir, "Output", "Log"))));
         Assert.Contains("plain message", log);
         Assert.Contains("error message", log);
         Assert.DoesNotContain("after destroy", log);

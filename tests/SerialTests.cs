@@ -14,42 +14,16 @@ using Xunit;
 /// </summary>
 public class SerialTests {
 
-    /// <summary>The repository root: the folder above the test's output holding config.json and stubs/board.py.</summary>
-    static string RepoRoot() {
-        for(DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent) {
-            if(File.Exists(Path.Combine(dir.FullName, "config.json")) && File.Exists(Path.Combine(dir.FullName, "stubs", "board.py"))) {
-                return dir.FullName;
-            }
-        }
-        throw new InvalidOperationException("no config.json above " + AppContext.BaseDirectory);
-    }
-
-    /// <summary>Drops the cached SingletonA&lt;T&gt; instance, so the next use reads the config again.</summary>
-    static void ResetSingletonA<T>() where T : class {
-        foreach(FieldInfo field in typeof(SingletonA<T>).GetFields(BindingFlags.NonPublic | BindingFlags.Static)) {
-            if(field.FieldType == typeof(T)) {
-                field.SetValue(null, null);
-            }
-        }
-    }
-
-    /// <summary>Makes Config and FMath read the config.json in dir (as persistentDataPath).</summary>
-    static void UseDataPath(string dir) {
-        UnityEngine.Application.persistentDataPath = dir;
-        ResetSingletonA<Config>();
-        ResetSingletonA<FMath>();
-    }
-
     /// <summary>board.py running in a temp folder holding a copy of the repository's config.json.</summary>
     sealed class Board : IDisposable {
-        public readonly string Dir;
+        readonly DataFolder m_data;
         readonly Process m_process;
-        readonly string m_oldDataPath;
+
+        public string Dir => m_data.Dir;
 
         public Board() {
-            string root = RepoRoot();
-            Dir = Directory.CreateTempSubdirectory("serialtests").FullName;
-            File.Copy(Path.Combine(root, "config.json"), Path.Combine(Dir, "config.json"));
+            string root = DataFolder.RepoRoot;
+            m_data = new DataFolder();
             ProcessStartInfo info = new ProcessStartInfo("python3");
             info.ArgumentList.Add(Path.Combine(root, "stubs", "board.py"));
             info.WorkingDirectory = Dir;
@@ -60,8 +34,6 @@ public class SerialTests {
             // The first line is printed once the port is linked and board.in is made.
             var first = m_process.StandardOutput.ReadLineAsync();
             Assert.True(first.Wait(5000), "board.py did not start");
-            m_oldDataPath = UnityEngine.Application.persistentDataPath;
-            UseDataPath(Dir);
         }
 
         public void Send(string commands) {
@@ -75,9 +47,8 @@ public class SerialTests {
             Singleton<MHSerialInterface>.Instance.Release();
             m_process.Kill(true);
             m_process.WaitForExit();
-            UseDataPath(m_oldDataPath);
             UnityEngine.Host.Reset();   // destroys the serial object and clears a quit request
-            Directory.Delete(Dir, true);
+            m_data.Dispose();
         }
     }
 
@@ -122,11 +93,9 @@ public class SerialTests {
     /// MathFour, which gives y - 1920.
     /// </summary>
     static void AssertRoundTrip(JObject config, double tolerance) {
-        string dir = Directory.CreateTempSubdirectory("serialtests").FullName;
-        string oldDataPath = UnityEngine.Application.persistentDataPath;
-        try {
-            File.WriteAllText(Path.Combine(dir, "config.json"), config.ToString());
-            UseDataPath(dir);
+        using(DataFolder data = new DataFolder(false)) {
+            File.WriteAllText(Path.Combine(data.Dir, "config.json"), config.ToString());
+            DataFolder.Use(data.Dir);
             FMath math = SingletonA<FMath>.Instance;
             MethodInfo clickDebug = typeof(FMath).GetMethod("ClickDebug", BindingFlags.NonPublic | BindingFlags.Instance);
             List<string> misses = new List<string>();
@@ -140,14 +109,10 @@ public class SerialTests {
             }
             Assert.Empty(misses);
         }
-        finally {
-            UseDataPath(oldDataPath);
-            Directory.Delete(dir, true);
-        }
     }
 
     static JObject FMathConfig(int type) {
-        JObject config = JObject.Parse(File.ReadAllText(Path.Combine(RepoRoot(), "config.json")));
+        JObject config = JObject.Parse(File.ReadAllText(Path.Combine(DataFolder.RepoRoot, "config.json")));
         config["type"] = type;
         // screen: width, height (mm), xv, spv, mm per pixel, then the type 1 width and height.
         config["screen"] = new JArray(398.5, 708.4, 0.001, 0.343, 0.369, 398.5, 708.4);

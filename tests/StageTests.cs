@@ -16,18 +16,13 @@ using static Game_Mgr;
 /// </summary>
 public class StageTests : IDisposable
 {
-    readonly string dir = Directory.CreateTempSubdirectory("stagetests").FullName;
-    readonly string oldDataPath = Application.persistentDataPath;
+    readonly DataFolder data = new DataFolder();
     readonly List<string> sounds = new List<string>();
 
     public StageTests()
     {
         ResetStatics();
         Host.Reset();
-        string root = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(root, "config.json"))) root = Path.GetDirectoryName(root);
-        File.Copy(Path.Combine(root, "config.json"), Path.Combine(dir, "config.json"));
-        Application.persistentDataPath = dir;
         AudioSource.played += Played;
         UnityEngine.Random.InitState(6);
         Setup.Register();
@@ -41,8 +36,7 @@ public class StageTests : IDisposable
         Host.Reset();
         MHLogManager.Destroy();
         ResetStatics();
-        Application.persistentDataPath = oldDataPath;
-        Directory.Delete(dir, true);
+        data.Dispose();
     }
 
     void Played(AudioClip clip) => sounds.Add(clip?.name);
@@ -56,7 +50,7 @@ public class StageTests : IDisposable
                     f.SetValue(null, f.FieldType.IsValueType || f.FieldType.Name.StartsWith("List") ? Activator.CreateInstance(f.FieldType) : null);
         standby_camMoveCount = 6;
         MHSerialInterface.bIsSeriaPort = false;
-        typeof(SingletonA<Config>).GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        DataFolder.ResetSingletonA<Config>();
     }
 
     // Acts in its Update, where the board's callback runs (MHSerialInterface.Update): after every

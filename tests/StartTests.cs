@@ -17,18 +17,13 @@ using Xunit;
 /// </summary>
 public class StartTests : IDisposable
 {
-    readonly string dir;
-    readonly string oldDataPath;
+    readonly DataFolder data = new DataFolder();
     readonly List<string> sounds = new List<string>(), logs = new List<string>();
 
     public StartTests()
     {
         Host.Reset();
         MHLogManager.Destroy();
-        oldDataPath = Application.persistentDataPath;
-        dir = Directory.CreateTempSubdirectory("starttests").FullName;
-        File.Copy(Path.Combine(RepoRoot(), "config.json"), Path.Combine(dir, "config.json"));
-        UseDataPath(dir);
         ResetStatics();
         AudioSource.played += Played;
         Application.logMessageReceived += Logged;
@@ -41,8 +36,7 @@ public class StartTests : IDisposable
         Host.Reset();
         MHLogManager.Destroy();
         ResetStatics();
-        UseDataPath(oldDataPath);
-        Directory.Delete(dir, true);
+        data.Dispose();
     }
 
     // The scripts' static state that outlives a scene.
@@ -61,21 +55,6 @@ public class StartTests : IDisposable
     void Played(AudioClip clip) => sounds.Add(clip?.name);
 
     void Logged(string message, string stackTrace, LogType type) => logs.Add(message);
-
-    static string RepoRoot()
-    {
-        for (var d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
-            if (File.Exists(Path.Combine(d.FullName, "config.json"))) return d.FullName;
-        throw new InvalidOperationException("no config.json above " + AppContext.BaseDirectory);
-    }
-
-    // Config and FMath read config.json once, when first made.
-    static void UseDataPath(string path)
-    {
-        Application.persistentDataPath = path;
-        foreach (Type t in new[] { typeof(SingletonA<Config>), typeof(SingletonA<FMath>) })
-            t.GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-    }
 
     static void Boot(bool board = true)
     {
@@ -122,7 +101,7 @@ public class StartTests : IDisposable
     [Fact]
     public void BootWaitsForTheBoardThenShowsTheTitleAndReadsTheRanking()
     {
-        Singleton<LibAES256>.Instance.Write(Path.Combine(dir, "Output", "RankData_Game7000"), "[{\"Rank\":\"1\",\"Name\":\"ACE\",\"Score\":\"9000\"}]");
+        Singleton<LibAES256>.Instance.Write(Path.Combine(data.Dir, "Output", "RankData_Game7000"), "[{\"Rank\":\"1\",\"Name\":\"ACE\",\"Score\":\"9000\"}]");
         Boot(board: false);
         Host.Run(2);
         Assert.True(Active("Page_Load"));
@@ -315,8 +294,8 @@ public class StartTests : IDisposable
     [Fact]
     public void CpReleasesThePortClosesTheLogAndEnds()
     {
-        var info = new ProcessStartInfo("python3") { WorkingDirectory = dir, RedirectStandardOutput = true };
-        info.ArgumentList.Add(Path.Combine(RepoRoot(), "stubs", "board.py"));
+        var info = new ProcessStartInfo("python3") { WorkingDirectory = data.Dir, RedirectStandardOutput = true };
+        info.ArgumentList.Add(Path.Combine(DataFolder.RepoRoot, "stubs", "board.py"));
         using Process board = Process.Start(info);
         try
         {
@@ -331,7 +310,7 @@ public class StartTests : IDisposable
             RunUntil(() => Host.QuitRequested);
 
             Assert.False(MHSerialInterface.bIsSeriaPort);
-            string log = Assert.Single(Directory.GetFiles(Path.Combine(dir, "Output", "Log")));
+            string log = Assert.Single(Directory.GetFiles(Path.Combine(data.Dir, "Output", "Log")));
             Assert.Contains("Btn_CP", File.ReadAllText(log));
             long length = new FileInfo(log).Length;
             UnityEngine.Debug.Log("after quit");
@@ -346,7 +325,7 @@ public class StartTests : IDisposable
 
     void Send(string commands)
     {
-        using var fifo = new FileStream(Path.Combine(dir, "board.in"), FileMode.Open, FileAccess.Write);
+        using var fifo = new FileStream(Path.Combine(data.Dir, "board.in"), FileMode.Open, FileAccess.Write);
         byte[] bytes = Encoding.ASCII.GetBytes(commands);
         fifo.Write(bytes, 0, bytes.Length);
     }
