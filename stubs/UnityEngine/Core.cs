@@ -9,20 +9,17 @@ namespace UnityEngine
 {
     public static class Time
     {
-        static float m_DeltaTime, m_UnscaledDeltaTime;
+        static float m_DeltaTime;
         internal static bool inFixedStep;
 
         public static float timeScale = 1f;
         public static float fixedDeltaTime = 0.02f;
         public static float deltaTime => inFixedStep ? fixedDeltaTime : m_DeltaTime;
-        public static float unscaledDeltaTime => m_UnscaledDeltaTime;
         public static float time { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static int frameCount => Engine.frameCount;
 
         internal static void Advance(float dt)
         {
-            m_UnscaledDeltaTime = dt;
             m_DeltaTime = dt * timeScale;
             time += m_DeltaTime;
             realtimeSinceStartup += dt;
@@ -30,7 +27,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            m_DeltaTime = m_UnscaledDeltaTime = 0;
+            m_DeltaTime = 0;
             time = realtimeSinceStartup = 0;
             timeScale = 1f;
             inFixedStep = false;
@@ -53,7 +50,6 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static Touch GetTouch(int index) => throw new ArgumentOutOfRangeException(nameof(index));
 
         // Each key change the host queued takes one frame, so keys reach the scripts one a frame.
@@ -97,7 +93,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public TouchType type;
     }
@@ -120,7 +115,6 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class Cursor
@@ -164,12 +158,6 @@ namespace UnityEngine
         {
             Console.WriteLine(message);
             Application.Log(message?.ToString(), LogType.Log);
-        }
-
-        public static void LogWarning(object message)
-        {
-            Console.WriteLine("Warning: " + message);
-            Application.Log(message?.ToString(), LogType.Warning);
         }
 
         public static void LogError(object message)

@@ -45,7 +45,7 @@ namespace UnityEngine.EventSystems
                     r.Raycast(new PointerEventData(null) { position = position }, results);
             if (results.Count == 0) return null;
             for (Transform t = results[0].gameObject.transform; t != null; t = t.parent)
-                if (t.GetComponent<Button>() is Button b && b.enabled && b.interactable) return b;
+                if (t.GetComponent<Button>() is Button b && b.enabled) return b;
             return null;
         }
     }

@@ -61,8 +61,6 @@ namespace UnityEngine
             else if (before && !activeInHierarchy) Engine.Deactivate(this);
         }
 
-        public bool CompareTag(string t) => tag == t;
-
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         public Component AddComponent(Type type)
@@ -144,7 +142,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public bool TryGetComponent<T>(out T component) => gameObject.TryGetComponent(out component);
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
-        public bool CompareTag(string t) => gameObject.CompareTag(t);
         public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
 
         // Engine components are copied field by field; the scripts' own components are made anew
@@ -196,8 +193,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour

@@ -67,8 +67,6 @@ namespace UnityEngine
 
         public void SetInteger(string name, int value) => parameters[name] = value;
 
-        public int GetInteger(string name) => parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
-
         public void Rebind()
         {
             parameters = new Dictionary<string, object>();

@@ -123,13 +123,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (GameObject g in Engine.AllObjects())
-                if (g.activeInHierarchy && g.GetComponent<T>() is T c) return c;
-            return null;
-        }
     }
 
     [AttributeUsage(AttributeTargets.Field)]

@@ -16,7 +16,6 @@ namespace UnityEngine
     {
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public float aspect => (float)Screen.width / Screen.height;
 
         public static Camera main
