@@ -102,8 +102,10 @@ public class StartTests : IDisposable
     public void BootWaitsForTheBoardThenShowsTheTitleAndReadsTheRanking()
     {
         Singleton<LibAES256>.Instance.Write(Path.Combine(data.Dir, "Output", "RankData_Game7000"), "[{\"Rank\":\"1\",\"Name\":\"ACE\",\"Score\":\"9000\"}]");
+        AudioListener.volume = 1f;
         Boot(board: false);
         Host.Run(2);
+        Assert.Equal(0.8f, AudioListener.volume, 3);   // config.json's effectvolume, 80
         Assert.True(Active("Page_Load"));
         Assert.False(Active("Page1"));
         Game_Mgr.Instance.OnClickEvent(540, 1000 - 1920);
