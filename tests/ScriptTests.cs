@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static Setup;
 using Random = UnityEngine.Random;
 
 /// <summary>
@@ -27,17 +28,6 @@ public class ScriptTests : IDisposable
     void OnLog(string message, string stack, LogType type)
     {
         if (type == LogType.Error || type == LogType.Exception) errors.Add(message);
-    }
-
-    /// <summary>Sets a field as the editor would, private [SerializeField] ones included.</summary>
-    static void Set(object target, string field, object value)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(target, value); return; }
-        }
-        throw new MissingFieldException(target.GetType().Name, field);
     }
 
     static void Near(Vector3 expected, Vector3 actual, float tolerance = 1e-3f) =>
