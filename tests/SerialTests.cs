@@ -136,6 +136,26 @@ public class SerialTests {
     }
 
     [Fact]
+    public void MissingPortIsLoggedAndLeavesTheFlag() {
+        using(DataFolder data = new DataFolder()) {
+            UnityEngine.Host.Reset();
+            MHSerialInterface.bIsSeriaPort = false;
+            List<string> errors = new List<string>();
+            UnityEngine.Application.LogCallback log = (message, stack, type) => errors.Add(message);
+            UnityEngine.Application.logMessageReceived += log;
+            try {
+                Singleton<MHSerialInterface>.Instance.StartA();   // no board: config.json's port is not there
+            }
+            finally {
+                UnityEngine.Application.logMessageReceived -= log;
+                UnityEngine.Host.Reset();
+            }
+            Assert.False(MHSerialInterface.bIsSeriaPort);
+            Assert.Contains(errors, e => e.Contains("cannot open"));
+        }
+    }
+
+    [Fact]
     public void QuitGameReleasesThePort() {
         using(Board board = new Board()) {
             Singleton<MHSerialInterface>.Instance.StartA();
