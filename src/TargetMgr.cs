@@ -8,8 +8,8 @@ public class TargetMgr : MonoBehaviour
     [SerializeField]
     TargetGenerator[] targetGenerators, targetGenerators2, targetGenerators3, targetGenerators4;
     /// <summary>
-    /// These are created with new, so the null checks below never fire and the references are never
-    /// replaced by the player's components.
+    /// These are created with new and belong to no object, so they compare equal to null and the
+    /// checks below replace them with the player's components.
     /// </summary>
     CameraFocusONTarget CameraFocusONTarget = new CameraFocusONTarget();
     CameraMove cameraMove = new CameraMove();
