@@ -1,8 +1,10 @@
 // The host's part for the first scene, MainPage: one root "Game_Mgr" holding the cameras, the
 // canvas with every page and dialog, the Charactor, the sound managers and the EventSystem. Where
 // the Unity editor would hold the scene file, this builds its objects in code, sets the fields the
-// scripts read and wires the buttons. The canvas is a screen overlay: UI objects are placed at
-// screen pixels (x from the left, y from the bottom), and buttons stand apart so shots can hit them.
+// scripts read and wires the buttons. UI objects are placed at screen pixels (x from the left, y
+// from the bottom): the canvas is built with its centre at the screen's centre, one unit a pixel,
+// and from the first frame on the engine keeps it in front of the main camera, which draws it.
+// Buttons stand apart so shots can hit them.
 using System;
 using UnityEngine;
 using UnityEngine.Events;

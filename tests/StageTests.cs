@@ -82,6 +82,7 @@ public class StageTests : IDisposable
     static Game_Mgr Mgr => Instance;
     static Transform Charactor => Mgr.cameraMove.transform;
     static GameObject UIObject(string path) => Mgr.transform.Find("Canvas/" + path).gameObject;
+    static Vector3 Pixel(GameObject ui) => Camera.main.WorldToScreenPoint(ui.transform.position);
     static bool Shown(string path) => UIObject(path).activeSelf;
     static string TextOf(string path) => UIObject(path).GetComponent<Text>().text;
     static string[] Result(params string[] names) => names.Select(n => TextOf("DialogPage/Result_UI/" + n)).ToArray();
@@ -360,7 +361,7 @@ public class StageTests : IDisposable
     {
         ToStage();
         Animator slide = Mgr.SlideMenu.GetComponent<Animator>();
-        Shoot(Mgr.SlideMenu.Btn_SlideArrow.transform.position);    // '<<'
+        Shoot(Pixel(Mgr.SlideMenu.Btn_SlideArrow));    // '<<'
         Assert.Equal("RightSlide", slide.currentClip);
         Host.Run(1);
         Assert.True(bSlide && bStopSlide);        // held open
@@ -377,7 +378,7 @@ public class StageTests : IDisposable
                 (KeyCode.RightArrow, Mgr.SlideMenu.Btn_CP), (KeyCode.LeftArrow, Mgr.SlideMenu.Btn_Stop) })
             {
                 if (key != KeyCode.None) Press(key);
-                Assert.Equal(button.transform.position.x, Mgr.SlideMenu.transform.Find("Img_ButtonSelect").position.x, tolerance: 10f);
+                Assert.Equal(Pixel(button).x, Pixel(Mgr.SlideMenu.transform.Find("Img_ButtonSelect").gameObject).x, tolerance: 10f);
             }
             Press(close);
             Assert.False(bSlide);
@@ -396,7 +397,7 @@ public class StageTests : IDisposable
         ToStage("ACE");
         // Stop, shot on the open slide menu, ends the stage with the Stop result.
         OpenSlide();
-        Shoot(Mgr.SlideMenu.Btn_Stop.transform.position);
+        Shoot(Pixel(Mgr.SlideMenu.Btn_Stop));
         Assert.True(RunUntil(() => Shown("DialogPage/ManualText") && TextOf("DialogPage/ManualText") == "Stop", 1));
         Assert.True(RunUntil(() => ResultShown, 6));
         Assert.Equal(new[] { "ACE", "<color=yellow>Stop</color>", "00", "" }, Result("Name", "Text_Rank", "Text_Score", "Text_Head"));
@@ -417,7 +418,7 @@ public class StageTests : IDisposable
 
         // TryAgain (shot) goes back to name entry through MainPage.
         Game_Mgr first = Mgr;
-        Shoot(UIObject("DialogPage/Result_UI/TryAgain").transform.position);
+        Shoot(Pixel(UIObject("DialogPage/Result_UI/TryAgain")));
         Assert.True(RunUntil(() => eNowGameState == GAMESTATE.GAMESTATE_PAGE2 && !Mgr.Page_Load.activeSelf, 5));
         Assert.Equal("MainPage", SceneManager.GetActiveScene().name);
         Assert.True(Mgr == first && Mgr.page2.gameObject.activeSelf && !Mgr.DialogPage.gameObject.activeSelf);

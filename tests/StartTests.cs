@@ -68,6 +68,9 @@ public class StartTests : IDisposable
 
     static bool Active(string path) => Find(path).gameObject.activeInHierarchy;
 
+    // The pixel where a UI object shows: the canvas is drawn by the main camera.
+    static Vector3 Pixel(string path) => Camera.main.WorldToScreenPoint(Find(path).position);
+
     // A shot as the board's callback sends it (y from the top, negative), then the 0.2 s a
     // button takes to press.
     static void Shot(float x, float y)
@@ -78,7 +81,7 @@ public class StartTests : IDisposable
 
     static void Shot(string path)
     {
-        Vector3 p = Find(path).position;
+        Vector3 p = Pixel(path);
         Shot(p.x, p.y);
     }
 
@@ -91,7 +94,7 @@ public class StartTests : IDisposable
     // ButtonSelected puts the marker on the button, 6 pixels up and left.
     static void AssertSelected(string page, string button)
     {
-        Vector3 marker = Find(page + "/Img_ButtonSelect").position, b = Find(button).position;
+        Vector3 marker = Pixel(page + "/Img_ButtonSelect"), b = Pixel(button);
         Assert.Equal(b.x - 6, marker.x, 1);
         Assert.Equal(b.y + 6, marker.y, 1);
     }
@@ -168,6 +171,8 @@ public class StartTests : IDisposable
         Game_Mgr.Instance.OnClickEvent(100, 1800 - 1920);
         GameObject mark = Assert.Single(Game_Mgr.BulletList);
         Assert.Equal(new[] { "eUI_SOUND_MISS" }, sounds);
+        Host.Frame();
+        Assert.Contains("image Game_Mgr/Canvas/Page1/Bullet(Clone) 60x60 alpha 1.00 at 100 1800", Host.Describe());
         Host.Run(1);
         Assert.InRange(mark.transform.GetChild(0).GetComponent<Image>().color.a, 0.1f, 0.9f);
         Host.Run(1.5f);
@@ -264,6 +269,7 @@ public class StartTests : IDisposable
         Assert.Empty(Game_Mgr.BulletList);
         Assert.Empty(sounds);
         Assert.True(Active("Img_Cursor"));
+        Assert.Contains("image Game_Mgr/Canvas/Img_Cursor 64x64 alpha 1.00 at 100 1800", Host.Describe());
         Host.Run(1.5f);
         Assert.True(Active("Img_Cursor"));
         Host.MovePointer(300, 300);
@@ -273,7 +279,7 @@ public class StartTests : IDisposable
         Assert.False(Active("Img_Cursor"));
 
         // A click on a button presses it through the EventSystem, at once and without a mark.
-        Vector3 start = Find("Page1/Btn_Start").position;
+        Vector3 start = Pixel("Page1/Btn_Start");
         Host.Click(start.x, start.y);
         Host.Run(0.1f);
         Assert.Equal(Game_Mgr.GAMESTATE.GAMESTATE_PAGE2, Game_Mgr.eNowGameState);
@@ -307,7 +313,7 @@ public class StartTests : IDisposable
 
             Send("key S\n");   // closes the rules of the first play
             RunUntil(() => !Active(Rules));
-            Vector3 cp = Find("Page1/Btn_CP").position;
+            Vector3 cp = Pixel("Page1/Btn_CP");
             Send(FormattableString.Invariant($"shot {cp.x} {cp.y}\n"));
             RunUntil(() => Host.QuitRequested);
 

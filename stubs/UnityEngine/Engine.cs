@@ -221,6 +221,7 @@ namespace UnityEngine
             Time.Advance(dt);
             Input.NextFrame();
             foreach (AsyncOperation op in loading.ToArray()) op.Advance();
+            UI.Canvas.Place();
 
             foreach (Component c in Behaviours())
             {
@@ -257,6 +258,7 @@ namespace UnityEngine
 
             foreach (Component c in Behaviours())
                 if (Live(c) && Enabled(c) && c.life.started) Call(c, "LateUpdate");
+            UI.Canvas.Place();
 
             foreach (var d in toDestroy.ToArray())
             {

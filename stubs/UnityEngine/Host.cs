@@ -77,10 +77,11 @@ namespace UnityEngine
         {
             var sb = new StringBuilder();
             var inv = CultureInfo.InvariantCulture;
+            Camera cam = Camera.main;
             foreach (GameObject g in Engine.AllObjects())
             {
                 if (!g.activeInHierarchy || g.m_PendingDestroy) continue;
-                Vector3 p = g.transform.position;
+                Vector2 p = g.transform is RectTransform rt ? rt.ScreenPoint(cam) : (Vector2)g.transform.position;
                 if (g.GetComponent<Button>() != null)
                     sb.AppendLine(string.Format(inv, "button {0} \"{1}\" at {2:0} {3:0}", Path(g), g.GetComponentInChildren<Text>()?.text, p.x, p.y));
                 else if (g.GetComponent<InputField>() is InputField f)
@@ -88,8 +89,8 @@ namespace UnityEngine
                 else if (g.GetComponent<Text>() is Text t && t.text != "" && g.transform.parent?.GetComponent<Button>() == null)
                     sb.AppendLine(string.Format(inv, "text {0} \"{1}\"", Path(g), t.text));
                 else if (g.GetComponent<Image>() is Image i && g.transform is RectTransform r)
-                    sb.AppendLine(string.Format(inv, "image {0} {1:0}x{2:0} alpha {3:0.00} at {4:0} {5:0}", Path(g), r.sizeDelta.x * r.lossyScale.x, r.sizeDelta.y * r.lossyScale.y, i.color.a, p.x, p.y));
-                if (g.GetComponent<Collider>() is Collider c && c.enabled && Camera.main is Camera cam)
+                    sb.AppendLine(string.Format(inv, "image {0} {1:0}x{2:0} alpha {3:0.00} at {4:0} {5:0}", Path(g), r.ScreenSize.x, r.ScreenSize.y, i.color.a, p.x, p.y));
+                if (g.GetComponent<Collider>() is Collider c && c.enabled && cam != null)
                 {
                     Vector3 s = cam.WorldToScreenPoint(c.bounds.center);
                     if (s.z > 0 && s.x >= 0 && s.x <= Screen.width && s.y >= 0 && s.y <= Screen.height)

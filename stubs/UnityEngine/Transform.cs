@@ -97,8 +97,9 @@ namespace UnityEngine
         }
     }
 
-    // On the screen-overlay canvas a RectTransform's position is in screen pixels (x from the left,
-    // y from the bottom, at the rect's centre) and sizeDelta is its size.
+    // A RectTransform shows at the pixel where the main camera projects its position (x from the
+    // left, y from the bottom, at the rect's centre), whatever its depth; without a main camera its
+    // position is that pixel. Its size in pixels is sizeDelta times its scale within the canvas.
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
@@ -109,12 +110,28 @@ namespace UnityEngine
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
 
-        internal bool Contains(Vector2 screenPoint)
+        internal Vector2 ScreenPoint(Camera cam) => cam == null ? (Vector2)position : (Vector2)cam.WorldToScreenPoint(position);
+
+        internal Vector2 ScreenSize
         {
-            Vector3 c = position;
-            Vector3 s = lossyScale;
-            return Mathf.Abs(screenPoint.x - c.x) <= Mathf.Abs(sizeDelta.x * s.x) * 0.5f
-                && Mathf.Abs(screenPoint.y - c.y) <= Mathf.Abs(sizeDelta.y * s.y) * 0.5f;
+            get
+            {
+                Vector3 s = lossyScale;
+                for (Transform t = this; t != null; t = t.parent)
+                {
+                    if (t.GetComponent<UI.Canvas>() == null) continue;
+                    Vector3 c = t.lossyScale;
+                    s = new Vector3(s.x / c.x, s.y / c.y, 1);
+                    break;
+                }
+                return new Vector2(Mathf.Abs(sizeDelta.x * s.x), Mathf.Abs(sizeDelta.y * s.y));
+            }
+        }
+
+        internal bool Contains(Vector2 screenPoint, Camera cam)
+        {
+            Vector2 c = ScreenPoint(cam), size = ScreenSize;
+            return Mathf.Abs(screenPoint.x - c.x) <= size.x * 0.5f && Mathf.Abs(screenPoint.y - c.y) <= size.y * 0.5f;
         }
     }
 }
