@@ -577,7 +577,8 @@ public class Dialog_Page : MonoBehaviour
 
 
         // The selection moves to CP while the skip UI is briefly shown; both the highlight and the
-        // skip UI are hidden again right after, so only Btn_Skip stays visible.
+        // skip UI are hidden again right after, so only Btn_Skip stays visible, and the selection
+        // is cleared again so an "S" press during the wait quits nothing.
         MoveButtonSelect((int)SELECTTAB.SELECTTAB_CP);
         Img_ButtonSelect.SetActive(true);
         Skip_UI.SetActive(true);
@@ -585,6 +586,7 @@ public class Dialog_Page : MonoBehaviour
 
         Img_ButtonSelect.SetActive(false);
         Skip_UI.SetActive(false);
+        eSelect = SELECTTAB.SELECTTAB_NONE;
 
 
         SoundMgr.Instance.Play_Eftsound(SoundMgr.eEFT_SOUND.eEFT_SOUND_STANDBY);

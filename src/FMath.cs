@@ -377,15 +377,15 @@ public class FMath : SingletonA<FMath>
 		}
 		if (ratio >= 3.0)
 		{
-			double t1 = (_y[3] - _y[0]) * (_x[2] - _x[1]) - (_x[3] - _x[0]) * (_y[1] - _y[0]);
-			double t2 = (_x[2] - _x[3]) * (_y[2] - _y[1]) - (_y[2] - _y[3]) * (_x[1] - _x[0]);
+			double t1 = (_y[0] - _y[1]) * (_x[3] - _x[1]) - (_x[0] - _x[1]) * (_y[3] - _y[1]);
+			double t2 = (_x[2] - _x[0]) * (_y[3] - _y[1]) - (_y[2] - _y[0]) * (_x[3] - _x[1]);
 			double t3 = t1 / t2;
 			WriteLog(string.Format("{0} = {1} , {2} = {3} , {4} = {5}", "t1", t1, "t2", t2, "t3", t3));
 			if (0.0 < t3 && t3 < 1.0)
 			{
-				double denominator = (_x[0] - _x[1]) * (_y[3] - _y[2]) - (_y[0] - _y[1]) * (_x[3] - _x[2]);
-				double crossX = (_x[0] * _y[1] - _y[0] * _x[1]) * (_x[3] - _x[2]) - (_x[0] - _x[1]) * (_x[3] * _y[2] - _y[3] * _x[2]);
-				double crossY = (_x[0] * _y[1] - _y[0] * _x[1]) * (_y[3] - _y[2]) - (_y[0] - _y[1]) * (_x[3] * _y[2] - _y[3] * _x[2]);
+				double denominator = (_x[0] - _x[2]) * (_y[1] - _y[3]) - (_y[0] - _y[2]) * (_x[1] - _x[3]);
+				double crossX = (_x[0] * _y[2] - _y[0] * _x[2]) * (_x[1] - _x[3]) - (_x[0] - _x[2]) * (_x[1] * _y[3] - _y[1] * _x[3]);
+				double crossY = (_x[0] * _y[2] - _y[0] * _x[2]) * (_y[1] - _y[3]) - (_y[0] - _y[2]) * (_x[1] * _y[3] - _y[1] * _x[3]);
 				double[] crossPoint = new double[2]
 				{
 					crossX / denominator,

@@ -123,6 +123,7 @@ public class Game_Mgr : MonoBehaviour
     [NonSerialized] public Vector3 vecOriginScale = new Vector3(1.0f, 1.0f, 1.0f);
     [NonSerialized] float fCursorTime = 0.0f;
     [NonSerialized] float deltaTime = 0.0f;
+    [NonSerialized] Coroutine shaking = null;
 
     /**
     *@enum GAMESTATE
@@ -1048,14 +1049,14 @@ public class Game_Mgr : MonoBehaviour
     */
     public void StartShaking(GameObject obj, float intensity, float duration, bool saveYpos = true)
     {
-        // The resting position is taken before StopAllCoroutines. If a previous shake was cut off
+        // The resting position is taken before the earlier shake is stopped. If it was cut off
         // mid-swing, its offset position becomes the new rest.
         Vector3 oriPos = obj.transform.localPosition;
 
-        // This stops every coroutine on this manager, not only an earlier shake, so pending shield
-        // hides and pellet destroys are cancelled as well.
-        StopAllCoroutines();
-        StartCoroutine(Shaking(obj, oriPos, intensity, duration, saveYpos));
+        // Only an earlier shake is stopped; pending shield hides and pellet destroys go on.
+        if (null != shaking)
+            StopCoroutine(shaking);
+        shaking = StartCoroutine(Shaking(obj, oriPos, intensity, duration, saveYpos));
     }
 
     /**
@@ -1073,10 +1074,9 @@ public class Game_Mgr : MonoBehaviour
 
         while (time <= duration)
         {
-            // The wait grows with the elapsed time, so each swing lasts longer than the last. The
-            // loop counts only Time.deltaTime per swing pair, so the real run time is much longer
-            // than duration.
-            WaitForSecondsRealtime wait = new WaitForSecondsRealtime(time);
+            // Each side of a swing holds for one frame, and both frames count, so the shake lasts
+            // duration.
+            WaitForSecondsRealtime wait = new WaitForSecondsRealtime(0.0f);
 
             obj.transform.localPosition = oriPos + new Vector3(intensity, 0.0f, 0.0f);
 
@@ -1087,6 +1087,8 @@ public class Game_Mgr : MonoBehaviour
             time += Time.deltaTime;
 
             yield return wait;
+
+            time += Time.deltaTime;
         }
 
         // When saveYpos is false, any y change made during the shake is kept and only x and z are

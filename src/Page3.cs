@@ -39,19 +39,21 @@ public class Page3 : MonoBehaviour
 
 
     /// <summary>
-    /// Order matters: the shield is forced off before Resets and FindVitalThings, so a round never
-    /// starts with the shield up or Game_Mgr.shieldON left true from the last round.
+    /// Order matters: the page is active first, so the cooldown that forcing the shield off starts
+    /// can run (and one that Release cut short starts over); the shield is forced off before Resets
+    /// and FindVitalThings, so a round never starts with the shield up or Game_Mgr.shieldON left
+    /// true from the last round.
     /// </summary>
     public void Initialize()
     {
+        //본인 활성화
+        gameObject.SetActive(true);
         Game_Mgr.Instance.RestrictPlayerControll(true);
         ShieldEFT.SetActive(false);
         Game_Mgr.Instance.CameraPosReset();
 
         Shield_ON_OFF(false, true);
         Game_Mgr.hitCount = 0;
-        //본인 활성화
-        gameObject.SetActive(true);
 
         //기본 값 셋팅
         Game_Mgr.Instance.Resets();

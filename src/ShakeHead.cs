@@ -18,21 +18,21 @@ public class ShakeHead : MonoBehaviour
     }   
       
     /// <summary>
-    /// Alternates ±0.5 on x with waits that grow by each frame's deltaTime, up to about 0.1 s in
-    /// total, then restores the original position.
+    /// Alternates ±0.5 on x a frame each side for about 0.1 s in total, then restores the original
+    /// position.
     /// </summary>
     IEnumerator Shaking()
     {
         float time= 0.0f;
         while(time <= 0.1f)
         {            
-            WaitForSecondsRealtime wait = new WaitForSecondsRealtime(time);
+            WaitForSecondsRealtime wait = new WaitForSecondsRealtime(0.0f);
             Camera.main.transform.localPosition = oriPos + new Vector3(0.5f, 0, 0);
             yield return wait;
             Camera.main.transform.localPosition = oriPos - new Vector3(0.5f, 0, 0);
             time += Time.deltaTime;
             yield return wait;
-            
+            time += Time.deltaTime;
         }
        Camera.main.transform.localPosition = oriPos;
     }

@@ -19,9 +19,8 @@ public class TargetGenerator : MonoBehaviour
     public void GenerateTarget(CameraFocusONTarget CameraFocusONTarget = null, float centralize = 10f)
     {
         Game_Mgr.isRotate = true;
-        // This throwaway object is replaced in every case; the type look reuses the generator
-        // itself as the focus point.
-        GameObject target = new GameObject();
+        // Every case sets the target; the type look reuses the generator itself as the focus point.
+        GameObject target = null;
         switch (type)
         {
             case Type.enemy_1:

@@ -62,7 +62,8 @@ public class Target_1_sound : MonoBehaviour
         {
             hit = Random.Range(1, 4);
             bulletPos = Game_Mgr.Instance.shieldGauge.transform.position;
-            bullet.SetActive(true);
+            if (bulletON)
+                bullet.SetActive(true);
             // Damage lands 0.1 seconds after the shot, roughly while the bullet is still in
             // flight.
             StartCoroutine(Damage());
@@ -71,7 +72,8 @@ public class Target_1_sound : MonoBehaviour
         else
         {
             bulletPos = Game_Mgr.Instance.MissPos[hit].transform.position;
-            bullet.SetActive(true);
+            if (bulletON)
+                bullet.SetActive(true);
         }
 
     }

@@ -31,11 +31,10 @@ public class Warning : SingletonA<Warning> {
     }
 
     /// <summary>
-    /// Writes under the name "config", the same name Config.Save uses, so saving one replaces what
-    /// the other wrote.
+    /// Writes back the sensor file it was loaded from, SensorConfig/warningtype.json.
     /// </summary>
     public void Save() {
-        MHFileManager.Write("config", m_json);
+        MHFileManager.Write(string.Format("SensorConfig/{0}", m_strWarningType), m_json);
     }
     
     public Int32 GetValueInt(string key) {

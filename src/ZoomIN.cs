@@ -14,10 +14,12 @@ public class ZoomIN : MonoBehaviour {
 
 
     public void Zoom_in() {
+        StopAllCoroutines();
         this.img_Lens.SetActive(true);
         StartCoroutine( EI_Zoomin(20) );
     }
     public void Zoom_out() {
+        StopAllCoroutines();
         this.img_Lens.SetActive(false);
         StartCoroutine( EI_ZoomOut() );
     }

@@ -105,6 +105,10 @@ public class ConfigAndFilesTests : IDisposable
         Assert.Equal(1.5, warning.GetValueDouble("pos", 0));
         warning.SetObjectValue("limit", 7);
         Assert.Equal(7, warning.GetValueInt("limit"));
+
+        warning.Save();
+        Assert.Equal(7, (int)JObject.Parse(File.ReadAllText(Path.Combine(data.Dir, "SensorConfig", "wide.json")))["limit"]);
+        Assert.Equal("{\"warningtype\": \"wide\"}", File.ReadAllText(Path.Combine(data.Dir, "config.json")));
     }
 
     [Fact]

@@ -364,6 +364,9 @@ public class ScriptTests : IDisposable
         List<float> xs = Track(() => cam.transform.localPosition.x);
         Assert.Contains(xs, x => Math.Abs(x + 0.5f) < 1e-4f);
         Near(new Vector3(0, 1.5f, 0), cam.transform.localPosition);
+        head.StartShaking();
+        Host.Run(0.2f);     // a tenth of a second of shaking
+        Near(new Vector3(0, 1.5f, 0), cam.transform.localPosition);
 
         var sign = new GameObject("Sign");
         sign.transform.localPosition = new Vector3(1, 2, 3);
@@ -372,6 +375,14 @@ public class ScriptTests : IDisposable
         xs = Track(() => sign.transform.localPosition.x);
         Assert.Contains(xs, x => Math.Abs(x - 0.8f) < 1e-4f);
         Near(new Vector3(1, 2, 3), sign.transform.localPosition);
+
+        // Half a second of shaking takes half a second, and leaves the manager's other waits be.
+        var shield = new GameObject("Shield");
+        gm.ObjDelayOFF(shield, 0.3f);
+        gm.StartShaking(sign, 0.2f, 0.5f);
+        Host.Run(0.6f);
+        Near(new Vector3(1, 2, 3), sign.transform.localPosition);
+        Assert.False(shield.activeSelf);
         Assert.Empty(errors);
     }
 
@@ -412,6 +423,14 @@ public class ScriptTests : IDisposable
         Host.Run(1f);
         Assert.Equal(60f, cam.fieldOfView);
         Assert.True(menu.activeSelf);
+        Near(Vector3.one, menuRoot.transform.localScale);
+
+        // Zooming out halfway through a zoom in ends the zoom in.
+        zoom.Zoom_in();
+        Host.Run(0.2f);
+        zoom.Zoom_out();
+        Host.Run(1f);
+        Assert.True(cam.fieldOfView == 60f && menu.activeSelf);
         Near(Vector3.one, menuRoot.transform.localScale);
         Assert.Empty(errors);
     }

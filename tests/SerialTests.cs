@@ -85,8 +85,8 @@ public class SerialTests {
         }
     }
 
-    static readonly int[] GridX = { 3, 100, 540, 980, 1077 };
-    static readonly int[] GridY = { 3, 100, 960, 1820, 1917 };
+    static readonly int[] GridX = { 3, 17, 100, 540, 980, 1077 };
+    static readonly int[] GridY = { 3, 100, 850, 960, 1820, 1917 };
 
     /// <summary>
     /// ClickDebug turns a screen point (y from the bottom) into four readings and back through

@@ -240,6 +240,7 @@ public class StageTests : IDisposable
 
         // A hostage (the third wave's generator, called early) costs 6000, but never below 0.
         Wave("targetGenerators3")[7].GenerateTarget();
+        Assert.Null(GameObject.Find("New Game Object"));
         Assert.True(RunUntil(() => civil_shot == 1, 2, () => ShootZone("Target_Hostage")));
         Assert.Equal((0, "Civilians Killed -5000", "eEFT_SOUND_FemaleSCREAM"), (Score, Popup, sounds.Last()));
 
@@ -442,10 +443,14 @@ public class StageTests : IDisposable
         Assert.True(Shown("DialogPage/Page3_Button"));
         Press(KeyCode.Return);          // I'mReady
         Assert.True(RunUntil(() => sounds.Contains("eEFT_SOUND_STANDBY"), 1) && Mgr.DialogPage.gameObject.activeSelf);
+        Press(KeyCode.Return);          // S during the wait does nothing
+        Assert.False(Host.QuitRequested);
         Assert.True(RunUntil(() => !Mgr.DialogPage.gameObject.activeSelf, 3));
         Assert.Equal(new[] { "eEFT_SOUND_STANDBY", "eEFT_SOUND_BEEP" }, sounds.Where(s => s == "eEFT_SOUND_STANDBY" || s == "eEFT_SOUND_BEEP"));
         Assert.Equal(GAMESTATE.GAMESTATE_PAGE3, eNowGameState);
 
+        Press(KeyCode.LeftControl);
+        Press(KeyCode.LeftControl);     // the shield is cooling down when the stage is left
         DialogStart(DIALOG_MESSAGE.DIALOG_StandBy);
         Host.Frame();
         Press(KeyCode.LeftArrow);
@@ -453,5 +458,26 @@ public class StageTests : IDisposable
         Host.Frame();
         Assert.Equal(GAMESTATE.GAMESTATE_PAGE1, eNowGameState);
         Assert.True(Mgr.page1.gameObject.activeSelf && !Mgr.DialogPage.gameObject.activeSelf);
+
+        // Back on the stage, the shield works once the new round's cooldown is over.
+        eNewGameState = GAMESTATE.GAMESTATE_PAGE3;
+        Host.Run(4.5f);
+        Mgr.page3.ShieldBtn();          // M
+        Assert.True(shieldON);
+    }
+
+    [Fact]
+    public void GunmanWithoutABulletStillHurts()
+    {
+        ToStage(opening: false);        // no target of the stage shoots yet
+        GameObject enemy = UnityEngine.Object.Instantiate(Enemy_2);     // its model has no bullet
+        enemy.GetComponent<TargetParent>().StartCountDown(Charactor.gameObject);
+        Host.Frame();
+        for (int i = 0; i < 4 && Life == 600; i++)
+        {
+            enemy.transform.Find("Model").gameObject.SendMessage("ShotsFired");
+            Host.Run(0.2f);
+        }
+        Assert.Equal(540f, Life);
     }
 }
