@@ -173,6 +173,7 @@ public class CarMove : MonoBehaviour
         float forwardTilt = -3f; // 아래로 숙이기 (가속 느낌)
 
         bool tiltApplied = false;
+        currentTilt = forwardTilt;
         while (t < 1f)
         {
             t += Time.deltaTime / decelDuration;

@@ -697,15 +697,15 @@ public class Game_Mgr : MonoBehaviour
         if (Physics.Raycast(ray, out hitInfo))
         {
             Debug.Log("MOUSE CLICK OBJECT NAME : " + hitInfo.collider.gameObject.name);
-            // A collider whose name contains "ignore" is skipped in favour of the first non-alloc
-            // hit. RaycastNonAlloc does not sort its results, so hits[0] is not guaranteed to be
-            // the nearest hit or the one that is not ignored.
+            // A collider whose name contains "ignore" is skipped in favour of the other of two
+            // non-alloc hits. RaycastNonAlloc does not sort its results, so either slot may hold
+            // the ignored one.
             if (hitInfo.collider.name.Contains("ignore")) // ignore 태그가 collider 이름에 있으면 true  // 자동차 사라졌을때 그 하부 부분 클릭시 차 부서지는거 방지
             {
                 RaycastHit[] hits = new RaycastHit[2];  // 2개 배열 하나는 ignore 뭐시기
                 Physics.RaycastNonAlloc(ray, hits);
 
-                hitInfo = hits[0];
+                hitInfo = (hits[0].collider == hitInfo.collider) ? hits[1] : hits[0];
             }
         }
 

@@ -12,8 +12,8 @@ public class IEnumerators : Singleton<IEnumerators>
     // FadeOut Async
     public IEnumerator FadeOutCoroutine(GameObject Obj, float fSeconds, bool bDestroy = true)
     {
-        // With fSeconds 0.5 the step is 1/255/0.5, about 0.0078. It is used both as the wait and
-        // as the alpha decrease, so the real fade time is not fSeconds.
+        // With fSeconds 0.5 the wait is 1/255/0.5, about 0.0078 s, so each step is a frame, and
+        // each step takes off that frame's share of fSeconds: the fade lasts fSeconds.
         float fFade = 1.0f / 255.0f / fSeconds;
 
         do
@@ -23,7 +23,7 @@ public class IEnumerators : Singleton<IEnumerators>
             // is cleared.
             if (null == Obj) yield break;
             Color color = Obj.transform.GetChild(0).GetComponent<Image>().color;
-            color.a = color.a - fFade;
+            color.a = color.a - Time.deltaTime / fSeconds;
             Obj.transform.GetChild(0).GetComponent<Image>().color = color;
 
         } while (0 < Obj.transform.GetChild(0).GetComponent<Image>().color.a);

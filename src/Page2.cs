@@ -422,6 +422,7 @@ public class Page2 : MonoBehaviour
         // keypad letter is appended to it.
         str_Name = randomName[rand];
         Input_Name.GetComponent<InputField>().text = str_Name;
+        System.Array.Clear(bNumber, 0, bNumber.Length);
 
         MoveSelectTab();
     }
@@ -527,11 +528,12 @@ public class Page2 : MonoBehaviour
                     // Reverses the chars layout. For example, 'B' at index 2 gives 0.5, ceil 1,
                     // which is key slot 1 (Num2) with cycle (2-1)%4 = 1. The adjustments below
                     // handle the five-entry groups: index 25 ('7') gives 6.25 and stays on slot 6,
-                    // and indices 33-34 give 8.25-8.5 and stay on slot 8.
+                    // index 29 ('8') gives 7.25 and stays on slot 7, and indices 33-34 give
+                    // 8.25-8.5 and stay on slot 8.
                     float iSelect = (float)i / 4;
-                    if (6.25f == iSelect)
+                    if (6.25f == iSelect || 7.25f == iSelect)
                     {
-                        iSelect = 6;
+                        iSelect = (int)iSelect;
                     }
                     else if (8.5 >= iSelect && 8 < iSelect)
                     {
@@ -669,9 +671,9 @@ public class Page2 : MonoBehaviour
                 break;
         }
 
-        // Same key pressed again: step the cycle, wrap to 0 past _iMaxCount, and replace the last
-        // character.
-        if (bNumber[_iSelect])
+        // Same key pressed again, with a character to replace: step the cycle, wrap to 0 past
+        // _iMaxCount, and replace the last character.
+        if (bNumber[_iSelect] && 0 < Input_Name.GetComponent<InputField>().text.Length)
         {
             iNumberPadCount++;
             if (_iMaxCount < iNumberPadCount)

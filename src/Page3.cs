@@ -142,9 +142,12 @@ public class Page3 : MonoBehaviour
         //총알 떨어진곳에 파티클 생성
         GameObject effect_instance = null;
         // A generic impact effect is spawned at the hit point before the branches below choose a
-        // surface-specific one. On a UI hit, tempHit.point is the default zero vector.
-        effect_instance = CFX_SpawnSystem.GetNextObject(Game_Mgr.explode_Effect, true);
-        effect_instance.transform.position = tempHit.point;
+        // surface-specific one. A UI hit has no hit point, so it gets none.
+        if (null != tempHit.collider)
+        {
+            effect_instance = CFX_SpawnSystem.GetNextObject(Game_Mgr.explode_Effect, true);
+            effect_instance.transform.position = tempHit.point;
+        }
 
         SoundMgr.Instance.Play_UIsound(SoundMgr.eUI_SOUND.eUI_SOUND_GUNSHOT);
         //총에 맞은게 타겟이면

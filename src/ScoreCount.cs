@@ -9,7 +9,7 @@ public class ScoreCount : MonoBehaviour
     private string[] scoreTexts = {"HeadShot +3000",
                                         "BodyShot +1000",
                                         "Neutralize +5000",
-                                        "Civilians Killed -5000" };
+                                        "Civilians Killed -6000" };
 
     /// <summary>
     /// Sets noDamage to true here. Something else must clear it for Clear to withhold the 10000
@@ -72,7 +72,7 @@ public class ScoreCount : MonoBehaviour
         ScoreAni.gameObject.SetActive(true);
 
         Game_Mgr.civil_shot += 1;
-        // Subtracts 6000, while the popup shows -5000. The score is floored at zero.
+        // Subtracts the 6000 the popup shows. The score is floored at zero.
         Game_Mgr.Score-=6000;
         if (Game_Mgr.Score < 0)
             Game_Mgr.Score = 0;

@@ -134,13 +134,13 @@ public class SlideButton : MonoBehaviour
     }
 
 
-    /// <summary>
-    /// The SlideArrow tab is missing from this switch, so selecting it does not move the highlight.
-    /// </summary>
     public void MoveSelectTab()
     {
         switch (eSelect)
         {
+            case SELECTTAB.SELECTTAB_SlideArrow:
+                Game_Mgr.ButtonSelected(Img_ButtonSelect, Btn_SlideArrow);
+                break;
             case SELECTTAB.SELECTTAB_Stop:
                 Game_Mgr.ButtonSelected(Img_ButtonSelect, Btn_Stop);
                 break;

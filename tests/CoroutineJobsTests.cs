@@ -53,8 +53,8 @@ public class CoroutineJobsTests : IDisposable
         page.StartCoroutine(ie.FadeOutCoroutine(gone, 0.5f));
         page.StartCoroutine(ie.FadeOutCoroutine(kept, 0.5f, false));
         page.StartCoroutine(ie.FadeOutCoroutine(cleared, 0.5f));
-        Host.Run(1f);   // 1/255/0.5 of alpha a step, a step a frame
-        Assert.InRange(Alpha(gone), 0.45f, 0.6f);
+        Host.Run(0.25f);    // half of the half second asked for
+        Assert.InRange(Alpha(gone), 0.45f, 0.55f);
         Assert.Equal(Alpha(gone), Alpha(kept));
         Assert.True(gone.activeSelf && kept.activeSelf);
         UnityEngine.Object.Destroy(cleared);    // a cleared bullet list: the fade stops quietly

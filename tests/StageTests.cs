@@ -242,7 +242,7 @@ public class StageTests : IDisposable
         Wave("targetGenerators3")[7].GenerateTarget();
         Assert.Null(GameObject.Find("New Game Object"));
         Assert.True(RunUntil(() => civil_shot == 1, 2, () => ShootZone("Target_Hostage")));
-        Assert.Equal((0, "Civilians Killed -5000", "eEFT_SOUND_FemaleSCREAM"), (Score, Popup, sounds.Last()));
+        Assert.Equal((0, "Civilians Killed -6000", "eEFT_SOUND_FemaleSCREAM"), (Score, Popup, sounds.Last()));
 
         // The first wave: five enemies, hit in the head, Neck, Hip, chest and leg.
         int score = 0;

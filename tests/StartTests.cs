@@ -173,9 +173,9 @@ public class StartTests : IDisposable
         Assert.Equal(new[] { "eUI_SOUND_MISS" }, sounds);
         Host.Frame();
         Assert.Contains("image Game_Mgr/Canvas/Page1/Bullet(Clone) 60x60 alpha 1.00 at 100 1800", Host.Describe());
-        Host.Run(1);
+        Host.Run(0.25f);
         Assert.InRange(mark.transform.GetChild(0).GetComponent<Image>().color.a, 0.1f, 0.9f);
-        Host.Run(1.5f);
+        Host.Run(0.35f);    // the half second the fade is asked for
         Assert.True(mark == null);
 
         Shot("Page1/Btn_Start");
