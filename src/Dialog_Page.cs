@@ -485,8 +485,8 @@ public class Dialog_Page : MonoBehaviour
             case Game_Mgr.DIALOG_MESSAGE.DIALOG_Stop:
                 {
                     Name.GetComponent<Text>().text = Game_Mgr.tShooterData.Name.ToString();
-                    // A stopped round shows "Stop" instead of a rank and "00" as the score, even
-                    // though its entry was still ranked and saved above.
+                    // A stopped round shows "Stop" instead of a rank and "00" as the score; it was
+                    // never added to ShooterLists, so the ranking above does not hold it.
                     Text_Rank.GetComponent<Text>().text = "<color=yellow>Stop</color>";
                     Text_Score.GetComponent<Text>().text = "00";
                     Text_NShot.text = "";
