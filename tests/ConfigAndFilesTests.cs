@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 3: the settings files, the ranking file and the log, each in a data folder of its own.
+/// The settings files, the ranking file and the log, each in a data folder of its own.
 /// </summary>
 public class ConfigAndFilesTests : IDisposable
 {

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Issue 3: the IEnumerators singleton's coroutines and LoadSceneMgr, run through the stand-in's
+/// The IEnumerators singleton's coroutines and LoadSceneMgr, run through the stand-in's
 /// frames as the pages start them.
 /// </summary>
 public class CoroutineJobsTests : IDisposable

@@ -9,7 +9,7 @@ using static Setup;
 using Random = UnityEngine.Random;
 
 /// <summary>
-/// Issue 2: the scripts that need no more than the engine, each built as a scene would hold it and
+/// The scripts that need no more than the engine, each built as a scene would hold it and
 /// run through the stand-in's frames.
 /// </summary>
 public class ScriptTests : IDisposable

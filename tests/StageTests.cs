@@ -11,7 +11,7 @@ using Xunit;
 using static Game_Mgr;
 
 /// <summary>
-/// Issue 6: the stage, run from the start's scenes frame by frame. Shots come in as the board's
+/// The stage, run from the start's scenes frame by frame. Shots come in as the board's
 /// callback brings them: OnClickEvent(x, y - 1920) for the screen point (x, y).
 /// </summary>
 public class StageTests : IDisposable

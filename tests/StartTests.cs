@@ -11,7 +11,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Issue 5: the start's scenes driven through frames: boot, the title page, name entry, the keyboard
+/// The start's scenes driven through frames: boot, the title page, name entry, the keyboard
 /// and quitting. A board is simulated by its flag, shots and keypad keys go in as its callbacks send
 /// them, each test in a data folder of its own with a copy of config.json.
 /// </summary>
