@@ -104,8 +104,8 @@ public class Dialog_Page : MonoBehaviour
         Text_StandBy.SetActive(false);
         Page3_Button.SetActive(false);
 
-        foreach (GameObject Rank in Rank)
-            Rank.SetActive(false);
+        foreach (GameObject rankRow in Rank)
+            rankRow.SetActive(false);
 
         Result_UI.SetActive(false);
 
@@ -397,8 +397,8 @@ public class Dialog_Page : MonoBehaviour
         Singleton<FileMgr>.Instance.SaveRankDataSetting();
         Singleton<FileMgr>.Instance.SaveData(Singleton<FileMgr>.Instance.strRankDataPath);
 
-        foreach (GameObject Rank in Rank)
-            Rank.SetActive(false);
+        foreach (GameObject rankRow in Rank)
+            rankRow.SetActive(false);
 
         RankClear_UI_BOX.SetActive(false);
         MoveButtonSelect((int)SELECTTAB.SELECTTAB_TryAgain);
@@ -428,9 +428,9 @@ public class Dialog_Page : MonoBehaviour
 
         for (int i = 0; i < Game_Mgr.ShooterLists.Count; i++)
         {
-            var t = Game_Mgr.ShooterLists[i];
-            t.Rank = i + 1;
-            Game_Mgr.ShooterLists[i] = t;
+            var shooter = Game_Mgr.ShooterLists[i];
+            shooter.Rank = i + 1;
+            Game_Mgr.ShooterLists[i] = shooter;
 
             // Only 13 rows are drawn, so the Rank array must hold at least 13 entries; players
             // below 13th place still get a rank but are not shown.
@@ -607,9 +607,9 @@ public class Dialog_Page : MonoBehaviour
     IEnumerator DelayBackGroundOut()
     {
         // Alpha starts at 0, so the background is invisible for the 1 s hold before it fades in.
-        Color a = BackGround.GetComponent<Image>().color;
-        a.a = 0.0f;
-        BackGround.GetComponent<Image>().color = a;
+        Color bgColor = BackGround.GetComponent<Image>().color;
+        bgColor.a = 0.0f;
+        BackGround.GetComponent<Image>().color = bgColor;
 
         yield return new WaitForSecondsRealtime(1.0f);
 
@@ -621,9 +621,9 @@ public class Dialog_Page : MonoBehaviour
             // Each step adds 0.015686275 (1/255), so starting from alpha 0 the background reaches
             // full opacity after 64 steps; at about 0.01 s real time per step the fade takes
             // roughly 0.65 s after the 1 s hold.
-            a.a += 0.015686275f;
-            BackGround.GetComponent<Image>().color = a;
-        } while (1.0f > a.a);
+            bgColor.a += 0.015686275f;
+            BackGround.GetComponent<Image>().color = bgColor;
+        } while (1.0f > bgColor.a);
         // The result scene is requested before End() fills in the result UI, so End() runs in the
         // same frame as the load request.
         Singleton<LoadSceneMgr>.Instance.LoadScene("ResultPage");

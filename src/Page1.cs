@@ -65,40 +65,40 @@ public class Page1 : MonoBehaviour
     public void OnClickEvent(Vector3 worldpos)
     {
         // A shot both hits a UI element and leaves a bullet mark that fades out in 0.5 s.
-        GameObject obj = Game_Mgr.GetUIName(worldpos);
+        GameObject pushObj = Game_Mgr.GetUIName(worldpos);
         GameObject bullet = Game_Mgr.CreateBullet(this.gameObject.transform, worldpos);
 
         StartCoroutine(Singleton<IEnumerators>.Instance.FadeOutCoroutine(bullet, 0.5f, true));
 
-        if (null != obj)
+        if (null != pushObj)
         {
             // Buttons are matched by a substring of the name, checked in this order, so a name
             // holding two keywords goes to the first match.
-            if(obj.name.Contains("Start"))
+            if(pushObj.name.Contains("Start"))
             {
                 MoveButtonSelect((int)SELECTTAB.SELECTTAB_Start);
                 StartCoroutine(Singleton<IEnumerators>.Instance.DelayButtonOnClick(Btn_Start));
                 return;
             }
-            else if (obj.name.Contains("CP"))
+            else if (pushObj.name.Contains("CP"))
             {
                 MoveButtonSelect((int)SELECTTAB.SELECTTAB_CP);
                 StartCoroutine(Singleton<IEnumerators>.Instance.DelayButtonOnClick(Btn_CP));
                 return;
             }
-            else if (obj.name.Contains("GameRule"))
+            else if (pushObj.name.Contains("GameRule"))
             {
                 MoveButtonSelect((int)SELECTTAB.SELECTTAB_OPEN_RULEPAGE);
                 StartCoroutine(Singleton<IEnumerators>.Instance.DelayButtonOnClick(Btn_Open_Rulepage));
                 return;
             }
-            else if (obj.name.Contains("Close"))
+            else if (pushObj.name.Contains("Close"))
             {
                 MoveButtonSelect((int)SELECTTAB.SELECTTAB_CLOSE);
                 StartCoroutine(Singleton<IEnumerators>.Instance.DelayButtonOnClick(Btn_Close));
                 return;
             }
-            else if (obj.name.Contains("Lang"))
+            else if (pushObj.name.Contains("Lang"))
             {
                 MoveButtonSelect((int)SELECTTAB.SELECTTAB_LangChange);
                 StartCoroutine(Singleton<IEnumerators>.Instance.DelayButtonOnClick(Btn_LangChange));

@@ -116,27 +116,27 @@ public class Page2 : MonoBehaviour
         this.gameObject.SetActive(false);
     }
 
-    public void OnClickEvent(Vector3 mouseClick)
+    public void OnClickEvent(Vector3 worldpos)
     {
-        GameObject checkUIname = Game_Mgr.GetUIName(mouseClick);
+        GameObject pushObj = Game_Mgr.GetUIName(worldpos);
 
-        GameObject bulletObj = Game_Mgr.CreateBullet(this.gameObject.transform, mouseClick);
+        GameObject bulletObj = Game_Mgr.CreateBullet(this.gameObject.transform, worldpos);
         // Every click spawns a bullet that fades out, whether or not it hits a button.
         StartCoroutine(Singleton<IEnumerators>.Instance.FadeOutCoroutine(bulletObj, 0.5f, true));
 
-        if (checkUIname != null)
+        if (pushObj != null)
         {
-            if (checkUIname.name.Equals("Cube"))
+            if (pushObj.name.Equals("Cube"))
             {
                 StartCoroutine(Singleton<IEnumerators>.Instance.DelayButtonOnClick(Btn_Cube));
                 return;
             }
 
-            if (checkUIname.name.Contains("Num"))
+            if (pushObj.name.Contains("Num"))
             {
                 // Takes the digit at character 5 of the object name, so number buttons must keep
                 // that naming layout. Digit 0 maps to pad slot 10 and digits 1-9 map to slots 0-8.
-                int pushNum = int.Parse(checkUIname.name.Substring(5, 1));
+                int pushNum = int.Parse(pushObj.name.Substring(5, 1));
                 if (pushNum == 0)
                 {
                     pushNum = 10;
@@ -150,36 +150,35 @@ public class Page2 : MonoBehaviour
                 return;
             }
 
-            if (checkUIname.name.Equals("BackSpace"))
+            if (pushObj.name.Equals("BackSpace"))
             {
                 // BackSpace and Space live in Btn_NumberPad at slots 9 and 11.
                 StartCoroutine(Singleton<IEnumerators>.Instance.DelayButtonOnClick(Btn_NumberPad[9]));
                 return;
             }
 
-            if (checkUIname.name.Equals("Space"))
+            if (pushObj.name.Equals("Space"))
             {
                 StartCoroutine(Singleton<IEnumerators>.Instance.DelayButtonOnClick(Btn_NumberPad[11]));
                 return;
             }
 
-            if (checkUIname.name.Equals("Back"))
+            if (pushObj.name.Equals("Back"))
             {
-                // The index matches SELECTTAB values (13 = Back, 14 = Confirm), so the highlight
-                // moves before the delayed click fires.
-                MoveButtonSelect(13);
+                // The highlight moves before the delayed click fires.
+                MoveButtonSelect((int)SELECTTAB.SELECTTAB_Back);
                 StartCoroutine(Singleton<IEnumerators>.Instance.DelayButtonOnClick(Btn_Back));
                 return;
             }
 
-            if (checkUIname.name.Equals("Confirm"))
+            if (pushObj.name.Equals("Confirm"))
             {
-                MoveButtonSelect(14);
+                MoveButtonSelect((int)SELECTTAB.SELECTTAB_Confirm);
                 StartCoroutine(Singleton<IEnumerators>.Instance.DelayButtonOnClick(Btn_Confirm));
                 return;
             }
 
-            if (checkUIname.name.Equals("ShowName"))
+            if (pushObj.name.Equals("ShowName"))
             {
                 Input_Name.GetComponent<InputField>().ActivateInputField();
                 return;
@@ -281,7 +280,7 @@ public class Page2 : MonoBehaviour
                 case SELECTTAB.SELECTTAB_Space:
                     // Moves one row up in the 3-wide grid. Num1-Num3 are absent because they are
                     // the top row.
-                    eSelect += -3;
+                    eSelect -= 3;
                     break;
             }
         }
