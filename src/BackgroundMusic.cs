@@ -51,9 +51,9 @@ public class BackgroundMusic : MonoBehaviour
         Music_Sound.Play();
     }
 
-    public void MusicVolume(float a)
+    public void MusicVolume(float volume)
     {
-        Music_Sound.volume = a;
+        Music_Sound.volume = volume;
     }
 
     public void Play_Music2(Music_SOUND2 eSound = Music_SOUND2.heartbit)
@@ -66,8 +66,8 @@ public class BackgroundMusic : MonoBehaviour
         Music_Sound2.Play();
     }
 
-    public void Music2Volume(float a)
+    public void Music2Volume(float volume)
     {
-        Music_Sound2.volume = a;
+        Music_Sound2.volume = volume;
     }
 }

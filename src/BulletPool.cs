@@ -6,7 +6,7 @@ public class BulletPool : MonoBehaviour
     [SerializeField]
     public GameObject bulletPrefab;
 
-    private int count;
+    private int nextIndex;
     public int size = 5;        // 총알 생성 갯수
 
     private List<GameObject> pool_list = new List<GameObject>();
@@ -28,21 +28,21 @@ public class BulletPool : MonoBehaviour
     {
         // Round-robin: the oldest bullet is reused even while still in flight, so no more than
         // size bullets are ever active.
-        if (count >= size) count = 0;
-        Rigidbody rb = pool_list[count].GetComponent<Rigidbody>();
+        if (nextIndex >= size) nextIndex = 0;
+        Rigidbody rb = pool_list[nextIndex].GetComponent<Rigidbody>();
         // Deactivated before it is moved, so the SetActive(true) below fires OnEnable again on its
         // components.
-        pool_list[count].SetActive(false);
+        pool_list[nextIndex].SetActive(false);
 
         rb.velocity = Vector3.zero;
 
-        pool_list[count].transform.position = pos;
-        pool_list[count].transform.localEulerAngles = new Vector3(0f, 0f, Random.Range(0f, 270f));
+        pool_list[nextIndex].transform.position = pos;
+        pool_list[nextIndex].transform.localEulerAngles = new Vector3(0f, 0f, Random.Range(0f, 270f));
         
-        pool_list[count].SetActive(true);
+        pool_list[nextIndex].SetActive(true);
 
-        GameObject bullet = pool_list[count].gameObject;
-        count++;
+        GameObject bullet = pool_list[nextIndex];
+        nextIndex++;
         return bullet;
     }
 }

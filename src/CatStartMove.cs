@@ -20,9 +20,9 @@ public class CatStartMove : MonoBehaviour
     /// </summary>
     public void ActiveCar()
     {
-        foreach (CarMove carMove in carMove)
+        foreach (CarMove car in carMove)
         {
-            carMove.CarActive();
+            car.CarActive();
         }
     }
 }

@@ -7,5 +7,5 @@ public class ClearText : MonoBehaviour
     /// <summary>
     /// Toggles the cleartext object, not this component's own GameObject.
     /// </summary>
-    public void SetActive(bool b) { cleartext.SetActive(b); }
+    public void SetActive(bool active) { cleartext.SetActive(active); }
 }

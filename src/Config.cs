@@ -36,8 +36,8 @@ public class Config : SingletonA<Config> {
     /// throwing.
     /// </summary>
     public int GetValueInt(string key, int nIdx) {
-        JsonObject m_Json = MHJsonParser.Instance.GetJsonObject(this.m_json, key);
-        var jsonValue = MHJsonParser.Instance.GetArrayValue(m_Json, nIdx);
+        JsonObject jsonArray = MHJsonParser.Instance.GetJsonObject(this.m_json, key);
+        var jsonValue = MHJsonParser.Instance.GetArrayValue(jsonArray, nIdx);
         if(jsonValue == null) {
             return 0;
         }
@@ -51,8 +51,8 @@ public class Config : SingletonA<Config> {
     }
 
     public double GetValueDouble(string key, Int32 nIdx) {
-        JsonObject m_Json = MHJsonParser.Instance.GetJsonObject(this.m_json, key);
-        var jsonValue = MHJsonParser.Instance.GetArrayValue(m_Json, nIdx);
+        JsonObject jsonArray = MHJsonParser.Instance.GetJsonObject(this.m_json, key);
+        var jsonValue = MHJsonParser.Instance.GetArrayValue(jsonArray, nIdx);
         if(jsonValue == null) {
             return 0.0;
         }
@@ -76,19 +76,19 @@ public class Config : SingletonA<Config> {
     /// Writes are skipped silently when key has no JSON object, so nothing new is created.
     /// </summary>
     public void SetArrayValue(string key, int nIdx, string value) {
-        JsonObject m_Json = MHJsonParser.Instance.GetJsonObject(this.m_json, key);
-        if(m_Json == null) {
+        JsonObject jsonArray = MHJsonParser.Instance.GetJsonObject(this.m_json, key);
+        if(jsonArray == null) {
             return;
         }
-        MHJsonParser.Instance.SetArrayValue(m_Json, nIdx, value);
+        MHJsonParser.Instance.SetArrayValue(jsonArray, nIdx, value);
     }
 
     public void SetArrayValue(string key, int nIdx, Int32 value) {
-        JsonObject m_Json = MHJsonParser.Instance.GetJsonObject(this.m_json, key);
-        if(m_Json == null) {
+        JsonObject jsonArray = MHJsonParser.Instance.GetJsonObject(this.m_json, key);
+        if(jsonArray == null) {
             return;
         }
 
-        MHJsonParser.Instance.SetArrayValue(m_Json, nIdx, value);
+        MHJsonParser.Instance.SetArrayValue(jsonArray, nIdx, value);
     }
 }

@@ -6,9 +6,9 @@ using System.Net.Json;
 public class FileMgr : Singleton<FileMgr> {
     private JArray jArray;
     /// <summary>
-    /// The path is built from the literal 7000, the same number as iGameLabel.
+    /// The path is built from iGameLabel.
     /// </summary>
-    public readonly string strRankDataPath = $"Output/RankData_Game{7000}";
+    public readonly string strRankDataPath = $"Output/RankData_Game{iGameLabel}";
 
     const int iGameLabel = 7000;
     public void Initailze() {
@@ -51,10 +51,10 @@ public class FileMgr : Singleton<FileMgr> {
     public void LoadShooterDataSetting() {
         // Each entry is copied into the shared tShooterData and that value is added; entries are
         // appended, so calling twice duplicates the list.
-        foreach(JObject i in jArray) {
-            Game_Mgr.tShooterData.Name = i.GetValue("Name").ToString();
-            Game_Mgr.tShooterData.Score = int.Parse(i.GetValue("Score").ToString()); 
-            Game_Mgr.tShooterData.Rank = int.Parse(i.GetValue("Rank").ToString()); 
+        foreach(JObject entry in jArray) {
+            Game_Mgr.tShooterData.Name = entry.GetValue("Name").ToString();
+            Game_Mgr.tShooterData.Score = int.Parse(entry.GetValue("Score").ToString()); 
+            Game_Mgr.tShooterData.Rank = int.Parse(entry.GetValue("Rank").ToString()); 
             Game_Mgr.ShooterLists.Add(Game_Mgr.tShooterData);
         }
     }
@@ -63,11 +63,11 @@ public class FileMgr : Singleton<FileMgr> {
         // LoadShooterDataSetting parses back with int.Parse.
         jArray = new JArray();
         for(int i = 0; i < Game_Mgr.ShooterLists.Count;i++) {
-            JObject j = new JObject();
-            j.Add("Rank", Game_Mgr.ShooterLists[i].Rank.ToString());
-            j.Add("Name", Game_Mgr.ShooterLists[i].Name.ToString());
-            j.Add("Score", Game_Mgr.ShooterLists[i].Score.ToString());
-            jArray.Add(j);
+            JObject entry = new JObject();
+            entry.Add("Rank", Game_Mgr.ShooterLists[i].Rank.ToString());
+            entry.Add("Name", Game_Mgr.ShooterLists[i].Name.ToString());
+            entry.Add("Score", Game_Mgr.ShooterLists[i].Score.ToString());
+            jArray.Add(entry);
         }
     }
 

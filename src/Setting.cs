@@ -45,8 +45,8 @@ public class Setting : SingletonA<Setting> {
     /// including lower case, gives false.
     /// </summary>
     public bool GetValueBool(string key, int nIdx) {
-        JsonObject m_Json = MHJsonParser.Instance.GetJsonObject(this.m_json, key);
-        var jsonValue = MHJsonParser.Instance.GetArrayValue(m_Json, nIdx);
+        JsonObject jsonArray = MHJsonParser.Instance.GetJsonObject(this.m_json, key);
+        var jsonValue = MHJsonParser.Instance.GetArrayValue(jsonArray, nIdx);
         if(jsonValue == null) {
             return false;
         }
@@ -66,8 +66,8 @@ public class Setting : SingletonA<Setting> {
     }
 
     public int GetValueInt(string key, int nIdx) {
-        JsonObject m_Json = MHJsonParser.Instance.GetJsonObject(this.m_json, key);
-        var jsonValue = MHJsonParser.Instance.GetArrayValue(m_Json, nIdx);
+        JsonObject jsonArray = MHJsonParser.Instance.GetJsonObject(this.m_json, key);
+        var jsonValue = MHJsonParser.Instance.GetArrayValue(jsonArray, nIdx);
         if(jsonValue == null) {
             return 0;
         }
@@ -80,8 +80,8 @@ public class Setting : SingletonA<Setting> {
     }
 
     public double GetValueDouble(string key, Int32 nIdx) {
-        JsonObject m_Json = MHJsonParser.Instance.GetJsonObject(this.m_json, key);
-        var jsonValue = MHJsonParser.Instance.GetArrayValue(m_Json, nIdx);
+        JsonObject jsonArray = MHJsonParser.Instance.GetJsonObject(this.m_json, key);
+        var jsonValue = MHJsonParser.Instance.GetArrayValue(jsonArray, nIdx);
         if(jsonValue == null) {
             return 0.0;
         }
@@ -97,8 +97,8 @@ public class Setting : SingletonA<Setting> {
     /// Parsed as double and narrowed to float, so very precise values lose digits.
     /// </summary>
     public float GetValueFloat(string key, Int32 nIdx) {
-        JsonObject m_Json = MHJsonParser.Instance.GetJsonObject(this.m_json, key);
-        var jsonValue = MHJsonParser.Instance.GetArrayValue(m_Json, nIdx);
+        JsonObject jsonArray = MHJsonParser.Instance.GetJsonObject(this.m_json, key);
+        var jsonValue = MHJsonParser.Instance.GetArrayValue(jsonArray, nIdx);
         if(jsonValue == null) {
             return 0.0f;
         }
@@ -126,36 +126,36 @@ public class Setting : SingletonA<Setting> {
     /// All array setters return quietly when key does not name an object in the loaded JSON.
     /// </summary>
     public void SetArrayValue(string key, int nIdx, string value) {
-        JsonObject m_Json = MHJsonParser.Instance.GetJsonObject(this.m_json, key);
-        if(m_Json == null) {
+        JsonObject jsonArray = MHJsonParser.Instance.GetJsonObject(this.m_json, key);
+        if(jsonArray == null) {
             return;
         }
-        MHJsonParser.Instance.SetArrayValue(m_Json, nIdx, value);
+        MHJsonParser.Instance.SetArrayValue(jsonArray, nIdx, value);
     }
 
     public void SetArrayValue(string key, int nIdx, bool value) {
-        JsonObject m_Json = MHJsonParser.Instance.GetJsonObject(this.m_json, key);
-        if(m_Json == null) {
+        JsonObject jsonArray = MHJsonParser.Instance.GetJsonObject(this.m_json, key);
+        if(jsonArray == null) {
             return;
         }
 
-        MHJsonParser.Instance.SetArrayValue(m_Json, nIdx, value);
+        MHJsonParser.Instance.SetArrayValue(jsonArray, nIdx, value);
     }
     public void SetArrayValue(string key, int nIdx, Int32 value) {
-        JsonObject m_Json = MHJsonParser.Instance.GetJsonObject(this.m_json, key);
-        if(m_Json == null) {
+        JsonObject jsonArray = MHJsonParser.Instance.GetJsonObject(this.m_json, key);
+        if(jsonArray == null) {
             return;
         }
 
-        MHJsonParser.Instance.SetArrayValue(m_Json, nIdx, value);
+        MHJsonParser.Instance.SetArrayValue(jsonArray, nIdx, value);
     }
 
     public void SetArrayValue(string key, int nIdx, float value) {
-        JsonObject m_Json = MHJsonParser.Instance.GetJsonObject(this.m_json, key);
-        if(m_Json == null) {
+        JsonObject jsonArray = MHJsonParser.Instance.GetJsonObject(this.m_json, key);
+        if(jsonArray == null) {
             return;
         }
 
-        MHJsonParser.Instance.SetArrayValue(m_Json, nIdx, value);
+        MHJsonParser.Instance.SetArrayValue(jsonArray, nIdx, value);
     }
 }

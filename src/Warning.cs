@@ -15,7 +15,7 @@ public class Warning : SingletonA<Warning> {
     /// file is read.
     /// </summary>
     private Warning() {
-        var config = (JsonObjectCollection)(object)SingletonA<Config>.Instance.m_json;
+        var config = (JsonObjectCollection)SingletonA<Config>.Instance.m_json;
         // Without a loaded Config, m_json stays null and every getter works on null.
         if(config == null) return;
 
@@ -45,8 +45,8 @@ public class Warning : SingletonA<Warning> {
     /// Missing array elements give 0 instead of an exception.
     /// </summary>
     public int GetValueInt(string key, int nIdx) {
-        JsonObject m_Json = MHJsonParser.Instance.GetJsonObject(m_json, key);
-        var jsonValue = MHJsonParser.Instance.GetArrayValue(m_Json, nIdx);
+        JsonObject jsonArray = MHJsonParser.Instance.GetJsonObject(m_json, key);
+        var jsonValue = MHJsonParser.Instance.GetArrayValue(jsonArray, nIdx);
         if(jsonValue == null) {
             return 0;
         }
@@ -59,8 +59,8 @@ public class Warning : SingletonA<Warning> {
     }
 
     public double GetValueDouble(string key, Int32 nIdx) {
-        JsonObject m_Json = MHJsonParser.Instance.GetJsonObject(m_json, key);
-        var jsonValue = MHJsonParser.Instance.GetArrayValue(m_Json, nIdx);
+        JsonObject jsonArray = MHJsonParser.Instance.GetJsonObject(m_json, key);
+        var jsonValue = MHJsonParser.Instance.GetArrayValue(jsonArray, nIdx);
 
         if(jsonValue == null) {
             return 0.0;
@@ -78,18 +78,18 @@ public class Warning : SingletonA<Warning> {
     }
 
     public void SetArrayValue(string key, int nIdx, string value) {
-        JsonObject m_Json = MHJsonParser.Instance.GetJsonObject(m_json, key);
-        if(m_Json == null) {
+        JsonObject jsonArray = MHJsonParser.Instance.GetJsonObject(m_json, key);
+        if(jsonArray == null) {
             return;
         }
-        MHJsonParser.Instance.SetArrayValue(m_Json, nIdx, value);
+        MHJsonParser.Instance.SetArrayValue(jsonArray, nIdx, value);
     }
 
     public void SetArrayValue(string key, int nIdx, Int32 value) {
-        JsonObject m_Json = MHJsonParser.Instance.GetJsonObject(m_json, key);
-        if(m_Json == null) {
+        JsonObject jsonArray = MHJsonParser.Instance.GetJsonObject(m_json, key);
+        if(jsonArray == null) {
             return;
         }
-        MHJsonParser.Instance.SetArrayValue(m_Json, nIdx, value);
+        MHJsonParser.Instance.SetArrayValue(jsonArray, nIdx, value);
     }
 }
