@@ -23,7 +23,7 @@ public class GetDamage : MonoBehaviour
 
     bool isdead = false;
 
-    IEnumerator getDamage = null;
+    IEnumerator damageFlash = null;
 
     WaitForSecondsRealtime wait = new WaitForSecondsRealtime(0.01f);
 
@@ -39,7 +39,7 @@ public class GetDamage : MonoBehaviour
             if (Game_Mgr.shieldON)
             {
                 Game_Mgr.Instance.page3.ShieldEffect();
-                Game_Mgr.Instance.StartShaking(Game_Mgr.Instance.page3.Shield.gameObject, 16, 0.05f);
+                Game_Mgr.Instance.StartShaking(Game_Mgr.Instance.page3.Shield, 16, 0.05f);
                 Game_Mgr.Instance.shieldGauge.Damage(200);
                 return;
             }
@@ -48,16 +48,16 @@ public class GetDamage : MonoBehaviour
 
             // A running flash is stopped first so a new hit restarts the fade from 0.5 alpha
             // instead of two coroutines writing the same colour.
-            if (getDamage != null)
+            if (damageFlash != null)
             {
-                StopCoroutine(getDamage);
-                getDamage = StartDamageScreen();
-                StartCoroutine(getDamage);
+                StopCoroutine(damageFlash);
+                damageFlash = StartDamageScreen();
+                StartCoroutine(damageFlash);
             }
             else
             {
-                getDamage = StartDamageScreen();
-                StartCoroutine(getDamage);
+                damageFlash = StartDamageScreen();
+                StartCoroutine(damageFlash);
             }
         }
     }

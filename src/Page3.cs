@@ -120,20 +120,20 @@ public class Page3 : MonoBehaviour
         // When the 3D raycast hits nothing, tempHit.collider is null and reading gameObject
         // throws. The catch then falls back to a UI hit test.
         RaycastHit tempHit = Game_Mgr.GetCilckGameObject3D(worldpos);
-        GameObject gameobject = null;
+        GameObject hitObject = null;
         try
         {
-            gameobject = tempHit.collider.gameObject;
+            hitObject = tempHit.collider.gameObject;
         }
         catch
         {
-            gameobject = Game_Mgr.GetUIName(worldpos);
+            hitObject = Game_Mgr.GetUIName(worldpos);
         }
         if (Game_Mgr.bStopSlide)
             Game_Mgr.bStopSlide = false;
 
         //허공에 클릭할수도 있으니
-        if (gameobject == null)
+        if (hitObject == null)
         {
             SoundMgr.Instance.Play_Eftsound(SoundMgr.eEFT_SOUND.eEFT_SOUND_MissA1);
             return;
@@ -151,32 +151,32 @@ public class Page3 : MonoBehaviour
 
         SoundMgr.Instance.Play_UIsound(SoundMgr.eUI_SOUND.eUI_SOUND_GUNSHOT);
         //총에 맞은게 타겟이면
-        if (gameobject.name.Contains("Target"))
+        if (hitObject.name.Contains("Target"))
         {
-            Debug.Log(gameobject.name);
+            Debug.Log(hitObject.name);
             // Only the local reference is cleared. The generic effect that was already spawned
             // stays in the scene.
             effect_instance = null;
-            gameobject.GetComponent<TargetChild>().TargetHit(gameobject, tempHit);
+            hitObject.GetComponent<TargetChild>().TargetHit(hitObject, tempHit);
         }
         //미사일이면 파괴
-        else if (gameobject.name.Contains("Missile"))
+        else if (hitObject.name.Contains("Missile"))
         {
             effect_instance = null;
             effect_instance = CFX_SpawnSystem.GetNextObject(Game_Mgr.ExplosionEffect, true);
-            effect_instance.transform.position = gameobject.transform.position;
-            Destroy(gameobject);
+            effect_instance.transform.position = hitObject.transform.position;
+            Destroy(hitObject);
 
             SoundMgr.Instance.Play_Eftsound2(SoundMgr.eEFT_SOUND2.eEFT_SOUND_EXPLOSION);
         }
         //벽이면 콘크리트 이펙트
-        else if (gameobject.name.Contains("wall"))
+        else if (hitObject.name.Contains("wall"))
         {
             effect_instance = null;
             effect_instance = CFX_SpawnSystem.GetNextObject(Game_Mgr.Concrete_Effect, true);
             effect_instance.transform.rotation = Quaternion.LookRotation(tempHit.normal);
             effect_instance.transform.localScale = new Vector3(8, 8, 8);
-            effect_instance.transform.SetParent(gameobject.transform, true);
+            effect_instance.transform.SetParent(hitObject.transform, true);
             // Pushes the effect one unit along z, toward or away from the wall, depending on the
             // sign of the rotation's quaternion y component.
             if (effect_instance.transform.rotation.y % 180 <= 0)
@@ -187,11 +187,11 @@ public class Page3 : MonoBehaviour
             SoundMgr.Instance.Play_Eftsound(SoundMgr.eEFT_SOUND.eEFT_SOUND_Hit_CONCRETE);
         }
         //차에 맞으면(표면이 메쉬) 메탈, 나무 이펙트
-        else if (gameobject.name.Contains("Mesh"))
+        else if (hitObject.name.Contains("Mesh"))
         {
             effect_instance = null;
 
-            if (gameobject.name.Contains("Wood"))
+            if (hitObject.name.Contains("Wood"))
             {
                 effect_instance = CFX_SpawnSystem.GetNextObject(Game_Mgr.Wood_Effect, true);
                 effect_instance.transform.rotation = Quaternion.LookRotation(tempHit.normal);
@@ -199,7 +199,7 @@ public class Page3 : MonoBehaviour
 
 
                 effect_instance.transform.position = tempHit.point = tempHit.point + new Vector3(0, 0, -0.5f);
-                effect_instance.transform.SetParent(gameobject.transform, true);
+                effect_instance.transform.SetParent(hitObject.transform, true);
 
                 SoundMgr.Instance.Play_Eftsound(SoundMgr.eEFT_SOUND.eEFT_SOUND_Hit_WOOD);
             }
@@ -224,12 +224,12 @@ public class Page3 : MonoBehaviour
 
                 SoundMgr.Instance.Play_Eftsound(SoundMgr.eEFT_SOUND.eEFT_SOUND_HIT_C_2);
 
-                effect_instance.transform.SetParent(gameobject.transform, true);
+                effect_instance.transform.SetParent(hitObject.transform, true);
             }
         }
 
         //땅이면 흙먼지 이펙트
-        else if (gameobject.name.Contains("Ground"))
+        else if (hitObject.name.Contains("Ground"))
         {
             effect_instance = CFX_SpawnSystem.GetNextObject(Game_Mgr.Dirt_Effect, true);
             effect_instance.transform.position = tempHit.point;
@@ -309,7 +309,7 @@ public class Page3 : MonoBehaviour
             if (on)
             {
                 ShieldEFT.SetActive(false);
-                Shield.gameObject.SetActive(on);
+                Shield.SetActive(on);
                 Game_Mgr.Instance.shieldGauge.gameObject.SetActive(on);
                 shieldUI.color = Color.green;
                 Game_Mgr.shieldON = on;
@@ -321,7 +321,7 @@ public class Page3 : MonoBehaviour
         }
         else
         {
-            Shield.gameObject.SetActive(on);
+            Shield.SetActive(on);
             Game_Mgr.Instance.shieldGauge.gameObject.SetActive(on);
             StartCoroutine(ShieldDelay());
             Game_Mgr.shieldON = on;

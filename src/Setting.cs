@@ -90,7 +90,7 @@ public class Setting : SingletonA<Setting> {
     }
 
     public float GetValueFloat(string key) {
-        return (float)MHJsonParser.Instance.GetfloatValue(m_json, key);
+        return MHJsonParser.Instance.GetfloatValue(m_json, key);
     }
 
     /// <summary>

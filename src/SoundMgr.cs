@@ -96,8 +96,7 @@ public class SoundMgr : MonoBehaviour
 
     public void Play_MoveSound()
     {
-        // Index 1 is eUI_SOUND_MISS.
-        UI_Sound.clip = UI_audioclip[(int)1];
+        UI_Sound.clip = UI_audioclip[(int)eUI_SOUND.eUI_SOUND_MISS];
 
         UI_Sound.mute = false;
         UI_Sound.loop = false;

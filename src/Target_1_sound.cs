@@ -13,7 +13,7 @@ public class Target_1_sound : MonoBehaviour
     [SerializeField]
     TargetParent targetParent;
 
-    int hit;
+    int missesBeforeHit;
 
     public GameObject bullet;
     bool bulletON = true;
@@ -23,7 +23,7 @@ public class Target_1_sound : MonoBehaviour
         animator = GetComponent<Animator>();
         // A random 1 to 3 shots miss before a shot lands, and the count is re-rolled after each
         // hit.
-        hit = Random.Range(1, 4);
+        missesBeforeHit = Random.Range(1, 4);
 
         if (bullet == null)
             bulletON = false;
@@ -56,11 +56,11 @@ public class Target_1_sound : MonoBehaviour
             animator.SetBool("Shoot", false);
         SoundMgr.Instance.Play_Eftsound(SoundMgr.eEFT_SOUND.eEFT_SOUND_GUNSHOT);
 
-        // The hit branch runs once the countdown drops below zero; otherwise hit, now 0 to 2,
-        // picks a miss position in MissPos, so MissPos needs at least 3 entries.
-        if (--hit < 0)
+        // The hit branch runs once the countdown drops below zero; otherwise missesBeforeHit,
+        // now 0 to 2, picks a miss position in MissPos, so MissPos needs at least 3 entries.
+        if (--missesBeforeHit < 0)
         {
-            hit = Random.Range(1, 4);
+            missesBeforeHit = Random.Range(1, 4);
             bulletPos = Game_Mgr.Instance.shieldGauge.transform.position;
             if (bulletON)
                 bullet.SetActive(true);
@@ -71,7 +71,7 @@ public class Target_1_sound : MonoBehaviour
         }
         else
         {
-            bulletPos = Game_Mgr.Instance.MissPos[hit].transform.position;
+            bulletPos = Game_Mgr.Instance.MissPos[missesBeforeHit].transform.position;
             if (bulletON)
                 bullet.SetActive(true);
         }
