@@ -138,13 +138,8 @@ public class FMath : SingletonA<FMath>
 			resultX -= 2.0;
 			resultY += 1.0;
 		}
-		double[] result = new double[2] { resultX, resultY };
 		// y is returned negated. Callers expect a downward-negative y.
-		return new double[2]
-		{
-			result[0],
-			0.0 - result[1]
-		};
+		return new double[2] { resultX, 0.0 - resultY };
 	}
 
 	/// <summary>
@@ -190,7 +185,7 @@ public class FMath : SingletonA<FMath>
 		int upCount = 0;
 		// Padding is absolute, not cumulative. Step n adds 0.01*(n+1) to the distances array
 		// passed in, and that array is itself modified on each call.
-		double padding = 0.01 * (double)(upCount + 1);
+		double padding = 0.01 * (upCount + 1);
 		while (abToCb > 0.1 && cbToCd > 0.1 && cdToAd > 0.1 && adToAb > 0.1)
 		{
 			if (upCount > 100)
@@ -222,7 +217,7 @@ public class FMath : SingletonA<FMath>
 			cdToAd = nextCdToAd;
 			adToAb = nextAdToAb;
 			upCount++;
-			padding = 0.01 * (double)(upCount + 1);
+			padding = 0.01 * (upCount + 1);
 		}
 		WriteLog(string.Format("{0} : {1}", "upcount", upCount));
 		// Order ab, cb, cd, ad traces the quadrilateral around its edge. FindPoint_A treats 0-2
@@ -251,8 +246,8 @@ public class FMath : SingletonA<FMath>
 		};
 		for (int i = 2; i < _x.Length; i++)
 		{
-			point[0] += (_x[i] - point[0]) / (double)(i + 1);
-			point[1] += (_y[i] - point[1]) / (double)(i + 1);
+			point[0] += (_x[i] - point[0]) / (i + 1);
+			point[1] += (_y[i] - point[1]) / (i + 1);
 		}
 		WriteLog(string.Format("{0} XY : {1}, {2}", "Return Find G Point", point[0], point[1]));
 		return point;
@@ -518,9 +513,8 @@ public class FMath : SingletonA<FMath>
 		return Math.Sqrt(ww + hh);
 	}
 
-	private double[] FindCircleCircleIntersections(double[] a, double p)
+	private double[] FindCircleCircleIntersections(double[] radii, double p)
 	{
-		double[] radii = a;
 		double swp = _swp;
 		double shp = _shp;
 		double sw = _sw;
@@ -1007,7 +1001,7 @@ public class FMath : SingletonA<FMath>
 		{
 			// This undoes the ×1000·_spv·_xv scale from DataProcessing, but it does not undo the
 			// op/op1 trim.
-			distances[k] = distances[k] / _spv / _xv * 0.0010000000474974513;
+			distances[k] = distances[k] / _spv / _xv * 0.001f;
 		}
 		double nearest = 0.0;
 		if (corners[0] == 48)
@@ -1033,8 +1027,7 @@ public class FMath : SingletonA<FMath>
 			distances[k] -= nearest;
 			distances[k] = Math.Round(distances[k]);
 		}
-		string text = string.Format("{0} : {1}, {2} : {3}, {4} : {5}, {6} {7}", "C1", distances[0], "C2", distances[1], "C3", distances[2], "C4", distances[3]);
-		WriteLog(text);
+		WriteLog(string.Format("{0} : {1}, {2} : {3}, {4} : {5}, {6} {7}", "C1", distances[0], "C2", distances[1], "C3", distances[2], "C4", distances[3]));
 		return MathFour(distances);
 	}
 }

@@ -174,7 +174,7 @@ public class Game_Mgr : MonoBehaviour
     {
         // The screen is kept from sleeping, and the resolution is forced to 1080x1920 full screen,
         // a portrait kiosk display.
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         Screen.SetResolution(1080, 1920, true);
 
         // The camera's local position is saved once here, so later code can return to it after it
@@ -655,7 +655,6 @@ public class Game_Mgr : MonoBehaviour
     public static GameObject GetCilckGameObject2D(Vector3 vInputVector)
     {
         GameObject pOutObject = null;
-        PointerEventData m_PointerEventData = new PointerEventData(null);
         // A zero-length ray with no direction acts as a point test at the given position.
         RaycastHit2D rtHit = Physics2D.Raycast(vInputVector, Vector3.zero, 0f);
 
@@ -782,7 +781,7 @@ public class Game_Mgr : MonoBehaviour
         // SetParent with worldPositionStays false keeps the prefab's local layout, and the world
         // position is then set explicitly on the next line.
         GetBullet.transform.SetParent(Parent, false);
-        GetBullet.GetComponent<RectTransform>().position = new Vector3(worldpos.x, worldpos.y, worldpos.z);
+        GetBullet.GetComponent<RectTransform>().position = worldpos;
         GetBullet.transform.Find("BulletEffect").gameObject.SetActive(true);
 
         return GetBullet;
@@ -1125,19 +1124,19 @@ public class Game_Mgr : MonoBehaviour
     }
 
     /**
-    *@fn RestrictPlayerControll(bool b)
+    *@fn RestrictPlayerControll(bool restrict)
     *@brief 플레이어 컨트롤하지 못하게 제한
     *@return 반환값 없음.
     */
-    public void RestrictPlayerControll(bool b)
+    public void RestrictPlayerControll(bool restrict)
     {
         // Restricting control also turns off an active shield.
-        if (b && shieldON)
+        if (restrict && shieldON)
         {
             Instance.page3.Shield_ON_OFF(false, true);
             shieldON = false;
         }
         // PlayerControll is the inverse of the restriction flag: true means the player can act.
-        PlayerControll = !b;
+        PlayerControll = !restrict;
     }
 }
