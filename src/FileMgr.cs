@@ -5,9 +5,6 @@ using System.Net.Json;
 
 public class FileMgr : Singleton<FileMgr> {
     private JArray jArray;
-    /// <summary>
-    /// The path is built from iGameLabel.
-    /// </summary>
     public readonly string strRankDataPath = $"Output/RankData_Game{iGameLabel}";
 
     const int iGameLabel = 7000;
